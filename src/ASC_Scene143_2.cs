@@ -249,7 +249,7 @@ public class ASC_Scene143_2 : MonoBehaviour {
 				Destroy (stoneDestPoss [i].transform.GetChild (0).gameObject);
 			}
 		}
-		if(ASC_DifficultyChoice.cur_difficulty == Difficulty.Easy){
+		if(ASC_DifficultyChoice.cur_difficulty == Difficulty.Simple){
 			// The count of values follows the number of card positions, one per formula. The index
 			// RandomNum[i] below assumes there are at least as many card positions as formulas.
 			RandomNum = MelsatroGameManager.getInstance().GetRandoms(stoneCardPos.Length,1,6);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DragonBones;
-using TMPro;
 
 public class Add_Scene120 : MonoBehaviour
 {

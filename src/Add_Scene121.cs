@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TMPro;
 using DragonBones;
 using UnityEngine.UI;
 public class Add_Scene121 : MonoBehaviour

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TMPro;
 using DragonBones;
 
 public class Add_Scene122 : MonoBehaviour

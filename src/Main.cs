@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum BagState
-{
-    Opening,
-    Closing
-}
-
-
 /// <summary>
 /// Underlying values are 0, 1 and 2, in the order listed.
 /// </summary>
