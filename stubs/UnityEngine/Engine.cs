@@ -224,10 +224,12 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Fail(ex.InnerException); }
         }
 
+        /// <summary>Contacts reach disabled scripts too, as in Unity; mouse messages only enabled ones.</summary>
         internal static void SendToObject(GameObject go, string message, params object[] args)
         {
+            bool contact = message.StartsWith("On") && message.Contains("2D");
             foreach (Component c in go.components.ToList())
-                if (c is MonoBehaviour mb && mb.enabled && Active(mb)) Send(mb, message, args);
+                if (c is MonoBehaviour mb && (mb.enabled || contact) && Active(mb)) Send(mb, message, args);
         }
 
         internal static void Fail(Exception ex)
