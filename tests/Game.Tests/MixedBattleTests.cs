@@ -44,9 +44,13 @@ public class MixedBattleTests : SceneTest
     {
         return NumberOn(l) + (SpriteOf(sign).name == "add" ? 1 : -1) * NumberOn(r);
     }
-    static GameObject Hidden(string name, float x = 0, float y = 0)
+    static void At(Vector2 expected, GameObject go)
     {
-        GameObject go = Obj(name, x, y);
+        Assert.True(expected == (Vector2)go.transform.position, go.name + " at " + go.transform.position + ", not " + expected);
+    }
+    static GameObject Hidden(string name)
+    {
+        GameObject go = Obj(name);
         go.SetActive(false);
         return go;
     }
@@ -56,11 +60,9 @@ public class MixedBattleTests : SceneTest
         Armature(armature ?? name, go.transform);
         return go;
     }
-    static Animator Anim(GameObject go, bool enabled)
+    static void Anim(GameObject go, bool enabled)
     {
-        Animator a = go.AddComponent<Animator>();
-        a.enabled = enabled;
-        return a;
+        go.AddComponent<Animator>().enabled = enabled;
     }
     static void Sources(MonoBehaviour s, float seconds, params string[] fields)
     {
@@ -349,6 +351,190 @@ public class MixedBattleTests : SceneTest
         Assert.Equal(Enumerable.Range(6, 6), seen.OrderBy(x => x));
         Assert.False(s.BookBag.activeSelf);
         Assert.DoesNotContain("sound aVoice58", Engine.Shown);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- ASC_Scene144: the number soldiers ----
+
+    static readonly Vector2[] slots = { new Vector2(2.37f, -0.8f), new Vector2(4.82f, -0.9f), new Vector2(6.68f, -2.0f) };
+
+    ASC_Scene144 BuildBattle()
+    {
+        RayCastAndCamera();
+        ASC_Scene144 s = new GameObject("Manager").AddComponent<ASC_Scene144>();
+        s.dog_c = Actor("dog_c", 0, -2);
+        s.dog_ce = Actor("dog_ce", 1.5f, -2.25f);
+        s.dog_ce.SetActive(false);
+        s.Captain = Actor("Captain", -4.25f, -2.32f);
+        s.Pirate = Actor("Pirate", 3f, -2.8f);
+        s.chest = Obj("chest", 0, 0, s.Pirate.transform);
+        s.blood = Obj("blood", -2.4f, 0);
+        s.blood.AddComponent<Melsatro_Blood>();
+        Rend("fill", s.blood.transform);
+        s.blood.SetActive(false);
+        var start = new Dictionary<int, Vector2> { { 0, new Vector2(5.2f, -1.56f) }, { 3, new Vector2(6f, -1.3f) }, { 4, new Vector2(7f, -2.2f) }, { 7, new Vector2(3f, -1.23f) } };
+        s.SoldierNum = Enumerable.Range(0, 10).Select(d =>
+        {
+            GameObject go = Tappable("Num" + d, start.ContainsKey(d) ? start[d].x : 11, start.ContainsKey(d) ? start[d].y : -2);
+            go.AddComponent<ASC_IParabolicTo>();
+            Armature("s" + d, go.transform);
+            Obj("mark", 0, 0, go.transform).SetActive(false);
+            return go;
+        }).ToArray();
+        s.PanelMask = Obj("PanelMask");
+        Anim(s.PanelMask, true);
+        s.Panel = Obj("Panel", 0, 3);
+        s.Minuendnum = Rend("Minuendnum", s.Panel.transform);
+        s.symbol = Rend("symbol", s.Panel.transform);
+        s.Subtractounum = Rend("Subtractounum", s.Panel.transform);
+        s.SpriteNums = digits; s.addSprite = add; s.subSprite = sub;
+        s.clickparticle = Particle("clickparticle");
+        s.SwordAttackParticle = Particle("SwordAttackParticle");
+        Sources(s, 0.1f, "clickaudio", "jumpdownaudio", "attackaudio1", "attackaudio2", "attackaudio3", "attackaudio4", "attackaudio5",
+            "Num8attackaudio", "PirateDeath", "captainShoushang", "backaudio1", "backaudio2");
+        Clips(s, 0.1f, "BigCaptainVoice5", "BigCaptainVoice7", "BigCaptainVoice8", "asVoice41", "asVoice42",
+            "NumsoldiderVoice1", "NumsoldiderVoice2", "NumsoldiderVoice3", "NumsoldiderVoice4", "Runing");
+        Clips(s, 2f, "asVoice39", "BigCaptainVoice6");
+        return s;
+    }
+
+    /// <summary>Waits for the round, reads the problem off the panel and checks the three soldiers
+    /// on show: the answer in the middle, its neighbours (8 and 7 for 9) on either side. Returns the
+    /// soldiers from the left slot to the right.</summary>
+    int[] Round(ASC_Scene144 s)
+    {
+        RunUntil(() => InputOn, 60f, "the round");
+        Assert.True(s.Panel.activeSelf);
+        bool adding = SpriteOf(s.symbol) == add;
+        int answer = Digit(SpriteOf(s.Minuendnum)) + (adding ? 1 : -1) * Digit(SpriteOf(s.Subtractounum));
+        Assert.InRange(answer, 2, adding ? 9 : 4);
+        int[] shown = answer == 9 ? new[] { 8, 9, 7 } : new[] { answer - 1, answer, answer + 1 };
+        for (int i = 0; i < 3; i++) At(slots[i], s.SoldierNum[shown[i]]);
+        return shown;
+    }
+
+    [Fact]
+    public void RightSoldiersBeatThreePiratesAndTheCaptainAndTheDogIsRescued()
+    {
+        Random.InitState(8);
+        int ads = AdManager.Instance.popAdRequests;
+        ASC_Scene144 s = null;
+        Load("ASC_Scene144", () => s = BuildBattle());
+        Transform fill = s.blood.transform.GetChild(0);
+        for (int r = 0; r < 7; r++)
+        {
+            int[] shown = Round(s);
+            Assert.Equal(r >= 3, s.blood.activeSelf);
+            if (r >= 3) Assert.Equal(new[] { 1f, 2 / 3f, 2 / 3f, 1 / 3f }[r - 3], fill.localScale.x, 4);
+            if (r == 4)
+            {
+                Engine.Tap("Num" + shown[2]);
+                RunUntil(() => InputOn, 30f, "the captain's blow");
+                Assert.All(shown, d => Assert.Contains(d == 7 || d == 8 ? "death" : d + "death", Armatures("s" + d)));
+                continue;
+            }
+            GameObject soldier = s.SoldierNum[shown[1]];
+            Vector3 from = soldier.transform.position;
+            Engine.Tap("Num" + shown[1]);
+            float top = from.y;
+            for (int f = 0; f < 50; f++) { Engine.Step(); top = System.Math.Max(top, soldier.transform.position.y); }
+            Assert.True(top > 0.5f, "the soldier leaps in an arc");
+            At(new Vector2(0, r < 3 ? -2.5f : -2f), soldier);
+            RunUntil(() => soldier.transform.position == from, 10f, "the leap back");
+        }
+        RunUntil(() => AdManager.Instance.popAdRequests == ads + 1, 30f, "the ad request");
+        Assert.Equal(new[] { "death1", "death2", "death3" }, Armatures("Pirate").Where(a => a.StartsWith("death")));
+        Assert.Equal(3, Armatures("Captain").Count(a => a == "hit"));
+        Assert.Single(Armatures("Captain"), "attack");
+        Assert.False(s.blood.activeSelf);
+        Assert.Equal(0f, fill.localScale.x);
+        At(new Vector2(1.78f, -2.25f), s.dog_c);
+        Assert.Equal("stand", Armatures("dog_c").Last());
+        Assert.Contains("sound asVoice42", Engine.Shown);
+        RunUntil(() => ActiveScene == "ASC_Scene145", 3f, "the closing scene");
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AWrongSoldierIsKilledByThePirateWhoStaysForTheNextRound()
+    {
+        Random.InitState(9);
+        ASC_Scene144 s = null;
+        Load("ASC_Scene144", () => s = BuildBattle());
+        int[] shown = Round(s);
+        int seen = Engine.Shown.Count;
+        Engine.Tap("Num" + shown[0]);
+        RunUntil(() => InputOn, 30f, "the next round");
+        List<string> pirate = ShownSince(seen).Where(x => x.StartsWith("armature Pirate")).ToList();
+        Assert.Equal(new[] { "armature Pirate: run1", "armature Pirate: attack1", "armature Pirate: run1", "armature Pirate: 1stand" }, pirate.Take(4));
+        Assert.Contains(shown[0] == 7 || shown[0] == 8 ? "death" : shown[0] + "death", Armatures("s" + shown[0]));
+        Assert.Contains("armature Captain: command", ShownSince(seen));
+        At(new Vector2(-2.4f, -2.8f), s.Pirate);
+
+        shown = Round(s);
+        Engine.Tap("Num" + shown[1]);
+        RunUntil(() => InputOn, 30f, "the next pirate");
+        Assert.Equal(new[] { "death1" }, Armatures("Pirate").Where(a => a.StartsWith("death")));
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- ASC_Scene145: the closing scene ----
+
+    ASC_Scene145 BuildEnding()
+    {
+        RayCastAndCamera();
+        ASC_Scene145 s = new GameObject("Manager").AddComponent<ASC_Scene145>();
+        s.dog_b = Actor("dog_b", -3, -2);
+        s.Num0 = Actor("Num0", -1, -2, "s0");
+        s.bg1 = Obj("bg1");
+        Rend("bg1front", s.bg1.transform);
+        s.bg = Obj("bg");
+        s.bg.AddComponent<AudioSource>();
+        foreach (GameObject go in new[] { s.dog_b, s.Num0, s.bg1, s.bg }) Anim(go, false);
+        s.dog_z = Actor("dog_z", 2, -2);
+        s.dog_z.SetActive(false);
+        s.box = Obj("box");
+        s.isle2 = Obj("isle2");
+        s.mountain = Actor("mountain", 4, 0);
+        s.HintPoint = Hidden("HintPoint");
+        s.starparticle = Hidden("starparticle");
+        s.clickparticle = Particle("clickparticle");
+        Sources(s, 0.1f, "clickaudio");
+        Clips(s, 0.1f, "asVoice43", "asVoice44", "asVoice45", "asVoice46", "asVoice47", "MountainVoice1", "MountainVoice3", "isleshowing");
+        GameObject light = Tappable("light", 0, -2.2f);
+        light.AddComponent<SpriteRenderer>();
+        light.AddComponent<ASC_GameObject_UpDown>().moveSpeed = 1;
+        return s;
+    }
+
+    [Fact]
+    public void TappingTheBobbingLightRevealsTheIslandAndGoesBackToSelect()
+    {
+        ASC_Scene145 s = null;
+        Load("ASC_Scene145", () => s = BuildEnding());
+        GameObject light = GameObject.Find("light");
+        float low = 0, high = -5;
+        while (!InputOn && Time.time < 60)
+        {
+            Engine.Step();
+            low = System.Math.Min(low, light.transform.position.y);
+            high = System.Math.Max(high, light.transform.position.y);
+        }
+        Assert.True(InputOn && s.HintPoint.activeSelf);
+        Assert.Equal(-2.2f, low, 3);
+        Assert.Equal(-1.7f, high, 3);
+        Assert.Null(s.bg.GetComponent<AudioSource>());
+
+        Engine.Tap("light");
+        Assert.False(s.HintPoint.activeSelf);
+        RunUntil(() => s.bg.GetComponent<Animator>().stateName == "befauleIsle", 5f, "the isle");
+        Assert.False(light.activeSelf || s.bg1.transform.GetChild(0).gameObject.activeSelf || s.dog_b.activeSelf);
+        At(new Vector2(0, -2.7f), light);
+        Assert.Equal(0f, light.GetComponent<SpriteRenderer>().color.a);
+        RunUntil(() => s.dog_z.activeSelf, 10f, "the dog's last line");
+        Assert.True(s.starparticle.activeSelf);
+        Assert.Contains("sound MountainVoice3", Engine.Shown);
+        RunUntil(() => ActiveScene == "MelsatroSelect", 3f, "the select scene");
         Assert.Empty(Engine.Errors);
     }
 }
