@@ -63,9 +63,7 @@ public class Add_Scene125 : MonoBehaviour {
         yield return new WaitForSeconds(MelsatroSoundManager.Instance.GetAudioLenth("aVoice47"));
         dogzArmature.animation.Play("stand");
         yield return 0;
-        // The armature read here is dogArmature, not dogzArmature, so this wait uses dog's last
-        // state time.
-        yield return new WaitForSeconds(dogArmature.animation.lastAnimationState.totalTime);
+        yield return new WaitForSeconds(dogzArmature.animation.lastAnimationState.totalTime);
         dogzArmature.animation.Play("talk1");
         MelsatroSoundManager.Instance.PlayVoice(aVoice48);
         yield return 0;
