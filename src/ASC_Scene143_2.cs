@@ -70,6 +70,7 @@ public class ASC_Scene143_2 : MonoBehaviour {
 				{	
 					// A stone drops only into an empty slot within 1.5 units. The first match
 					// wins, and the break stops it from being parented twice.
+					bool b_isFalse = true;
 					for (int i = 0; i < stoneDestPoss.Length; i++) {
 						if (stoneDestPoss [i].transform.childCount == 0 && MelsatroGameManager.getInstance ().GetTwoObjLenth (Cur_obj, stoneDestPoss [i], 1.5f)) {
 							Cur_obj.transform.SetParent (stoneDestPoss [i].transform);
@@ -78,10 +79,13 @@ public class ASC_Scene143_2 : MonoBehaviour {
 							Cur_obj.GetComponent<BoxCollider2D> ().enabled = false;
 
 							StartCoroutine(FormulaLighting (Cur_obj));
+							b_isFalse = false;
 							break;
-						}else if (!MelsatroGameManager.getInstance ().GetTwoObjLenth (Cur_obj, stoneDestPoss [i], 1.5f)) {
-							Cur_obj.transform.SetLocalPositionXY(0);
 						}
+					}
+					// Sent back to its card only once no slot has taken it.
+					if (b_isFalse) {
+						Cur_obj.transform.SetLocalPositionXY(0);
 					}
 
 					SpriteRenderer tSpr = Cur_obj.GetComponent<SpriteRenderer>();
@@ -181,8 +185,8 @@ public class ASC_Scene143_2 : MonoBehaviour {
 			dog_z.SetActive (true);
 			Dog_z_Armature.animation.Play ("jump_stone");
 			yield return 0;
-			// The wait uses the animation state's timeScale as a number of seconds.
-			yield return new WaitForSeconds (Dog_z_Armature.animation.lastAnimationState.timeScale);
+			// Waits for the jump animation to end.
+			yield return new WaitForSeconds (Dog_z_Armature.animation.lastAnimationState.totalTime);
 			dog_z.SetActive (false);
 
 			// The book bag hint appears at most once per scene and never at Troubles difficulty.
