@@ -29,8 +29,7 @@ public class Melsatro_Scenes7Script : MonoBehaviour {
     public GameObject clickparticle;
 	// Use this for initialization
 	void Start () {
-        // The y value is taken from CameraPoints[0].position.x, not .y.
-        Camera.main.transform.position = new Vector3(CameraPoints[0].position.x,CameraPoints[0].position.x,-10.0f);
+        Camera.main.transform.position = new Vector3(CameraPoints[0].position.x,CameraPoints[0].position.y,-10.0f);
         audiosSource = GetComponent<AudioSource>();
         audiosSource.clip = AudioClips[0];
         audiosSource.Play();
