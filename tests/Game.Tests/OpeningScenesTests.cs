@@ -1,0 +1,241 @@
+using System.Collections.Generic;
+using System.Linq;
+using DragonBones;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The opening chapter, Melsatro_Scene1 to Scene8, each through its own scene script.</summary>
+public class OpeningScenesTests : SceneTest
+{
+    static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
+    static Animator Anim(string name, Transform parent = null) { return Obj(name, 0, 0, parent).AddComponent<Animator>(); }
+    static Button Btn(string name, bool active = true)
+    {
+        GameObject go = Obj(name);
+        go.SetActive(active);
+        return go.AddComponent<Button>();
+    }
+    static RectTransform Rect(string name, Transform parent = null)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        return (RectTransform)go.transform;
+    }
+    static AudioClip[] Clips(string name, int n, float seconds = 0.2f)
+    {
+        return Enumerable.Range(0, n).Select(i => Clip(name + i, seconds)).ToArray();
+    }
+    static T[] Many<T>(int n, System.Func<int, T> make) { return Enumerable.Range(0, n).Select(make).ToArray(); }
+    static void Click(Button b)
+    {
+        Assert.True(b.enabled && b.gameObject.activeInHierarchy, b.name + " is not clickable");
+        if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(b.gameObject);
+        b.onClick.Invoke();
+    }
+    static int Count(string shown) { return Engine.Shown.Count(s => s == shown); }
+
+    /// <summary>Presses at the first point, moves through the others, releases at the last.</summary>
+    static void DragPath(params Vector3[] path)
+    {
+        Engine.PressAt(path[0]); Engine.Step();
+        for (int k = 1; k < path.Length; k++)
+            for (int i = 1; i <= 10; i++) { Engine.MoveTo(Vector3.Lerp(path[k - 1], path[k], i / 10f)); Engine.Step(); }
+        Engine.Release(); Engine.Step();
+    }
+
+    // ---- Scene1 ----
+
+    Melsatro_Scene1Script Scene1()
+    {
+        MainCamera();
+        var s = new GameObject("Scene1").AddComponent<Melsatro_Scene1Script>();
+        s.gameObject.AddComponent<AudioSource>();
+        s.Panel1 = Rect("Panel1");
+        s.Panel2 = Rect("Panel2");
+        s.Panel2.gameObject.SetActive(false);
+        s.Player = Armature("Player", s.Panel1);
+        s.Player.gameObject.AddComponent<Animator>().enabled = false;
+        s.Npc = Armature("Npc");
+        s.Things = new[] { Armature("grass2"), Armature("grass1") };
+        var grass = s.Things[0].gameObject.AddComponent<Melsatro_Click_Animation>();
+        grass.IdleAnimationName = "grass2_idle";
+        grass.ClickAnimationName = "grass2_click";
+        s.map = Hidden(Anim("map").gameObject);
+        s.SceneChangeModel = Hidden(Anim("SceneChangeModel").gameObject);
+        s.hintpoint = Hidden(Tappable("Add_hintPoint", 0, 0));
+        s.MapNextButton = Btn("MapNextButton", false);
+        s.StartButton = Btn("StartButton");
+        s.TalkClip = Clips("talk", 4);
+        s.clickparticle = Particle("clickparticle");
+        s.bgAudio = Source(s.gameObject, "bgm1", 60f);
+        s.audio_click = Source(s.gameObject, "click");
+        s.audio_click1 = Source(s.gameObject, "click1");
+        return s;
+    }
+
+    [Fact]
+    public void Scene1TalksShowsTheMapSwitchesPanelsAndLoadsScene2()
+    {
+        Melsatro_Scene1Script s = null;
+        Load("Melsatro_Scene1", () => s = Scene1());
+        Assert.Equal("bgm1", MelsatroSoundManager.Instance.GetBackMusicAudioSource().clip.name);
+        RunUntil(() => s.hintpoint.activeSelf, 10f, "the hint");
+        Assert.Equal(new Vector3(1.23f, -3, 0), s.hintpoint.transform.position);
+        List<string> talk = Engine.Shown.FindAll(x => x.Contains("talk"));
+        Assert.Equal(new[] { "armature Npc: talk", "sound talk0", "armature Player: talk1", "sound talk1" }, talk);
+
+        // The grass's tap (an EventTrigger in the scene) plays its click once, then its idle.
+        s.Things[0].GetComponent<Melsatro_Click_Animation>().ClickEvent();
+        Engine.Run(1.1f);
+        Assert.Equal("grass2_idle", s.Things[0].animation.lastAnimationName);
+
+        Engine.Tap("Add_hintPoint");
+        Assert.False(s.hintpoint.activeSelf);
+        Assert.Equal("MapAnimation1", s.map.GetComponent<Animator>().stateName);
+        RunUntil(() => s.MapNextButton.gameObject.activeSelf, 5f, "the map button");
+        Assert.Equal(1, Count("sound talk2"));
+
+        Click(s.MapNextButton);
+        RunUntil(() => s.hintpoint.activeSelf, 5f, "the hint on the start button");
+        Assert.False(s.Panel1.gameObject.activeSelf);
+        Assert.Same(s.Panel2, s.Player.transform.parent);
+        Assert.Equal(1, Count("sound talk3"));
+        Assert.Equal(new Vector3(-0.1f, 2.36f, 0), s.hintpoint.transform.position);
+        Assert.False(s.hintpoint.GetComponent<BoxCollider2D>().enabled);
+
+        Click(s.StartButton);
+        Assert.False(s.hintpoint.activeSelf);
+        RunUntil(() => ActiveScene == "Melsatro_Scene2", 5f, "Melsatro_Scene2");
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- Scene2 ----
+
+    [Fact]
+    public void Scene2WalksInTalksAndItsWoodButtonGoesWhereItsButtonEventNames()
+    {
+        Melsatro_Scene2Script s = null;
+        Button wood = null;
+        Load("Melsatro_Scene2", () =>
+        {
+            MainCamera();
+            s = new GameObject("Scene2").AddComponent<Melsatro_Scene2Script>();
+            s.gameObject.AddComponent<AudioSource>();
+            s.Player = Armature("Player");
+            s.Player.gameObject.AddComponent<Animator>();
+            s.map = Hidden(Anim("map").gameObject);
+            s.Image = Obj("Image");
+            s.TalkClip = Clips("talk", 2);
+            s.clickparticle = Particle("clickparticle");
+            s.MapButton = Btn("MapButton", false);
+            s.MapButton.onClick.AddListener(s.MapButtonEvent);
+            s.NextButton = Btn("NextButton", false);
+            s.NextButton.onClick.AddListener(s.MapAnimation);
+            s.WoodButton = wood = Btn("WoodButton", false);
+            wood.gameObject.AddComponent<Melsatro_ScenesButtonEvent>().SceneName = "Melsatro_Scene3";
+            Source(wood.gameObject, "goto", 0.3f);
+        });
+        Assert.Equal("walk", s.Player.animation.lastAnimationName);
+        RunUntil(() => s.MapButton.gameObject.activeSelf, 5f, "the map button");
+        Click(s.MapButton);
+        RunUntil(() => s.NextButton.gameObject.activeSelf, 5f, "the next button");
+        Assert.Equal("PlayerMoveAnimation2", s.Player.GetComponent<Animator>().stateName);
+        Assert.False(s.Image.activeSelf);
+        Assert.Equal(1, Count("sound talk0"));
+
+        Click(s.NextButton);
+        Assert.Equal("MapAnimation2Out", s.map.GetComponent<Animator>().stateName);
+        RunUntil(() => wood.gameObject.activeSelf, 5f, "the wood button");
+        Assert.Equal(1, Count("sound talk1"));
+        Assert.Equal(-1f, s.Player.transform.localScale.x);
+        Assert.False(s.map.activeSelf);
+
+        Engine.Step();
+        Click(wood);
+        Engine.Run(0.2f);
+        Assert.Equal("Melsatro_Scene2", ActiveScene);
+        RunUntil(() => ActiveScene == "Melsatro_Scene3", 1f, "Melsatro_Scene3");
+        Assert.Equal(1, Count("sound goto"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- Scene3 ----
+
+    Melsatro_Scene3Script Scene3()
+    {
+        MainCamera();
+        new GameObject("Touch").AddComponent<Melsatro_Touch>();
+        var s = new GameObject("Scene3").AddComponent<Melsatro_Scene3Script>();
+        GameObject saw = Tappable("Saw", -6, -1);
+        saw.tag = "Picked";
+        s.Saw = saw.AddComponent<SpriteRenderer>();
+        s.SawSprite = Many(3, i => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero));
+        s.SameSprite = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+        s.completes = Many(10, i => Obj("wood" + i, 2 * i - 10, 0).AddComponent<SpriteRenderer>());
+        s.completesC = Many(10, i => i == 0 ? Anim("cut0").gameObject : Hidden(Obj("cut" + i)));
+        s.HintParticle = Many(3, i => Obj("hint" + i));
+        s.HintParticle[1].SetActive(false);
+        s.complete = Obj("complete").transform;
+        s.Line1X = Obj("Line1X").transform;
+        s.Line2Y = Hidden(Obj("Line2Y")).transform;
+        s.Line3Y = Hidden(Obj("Line3Y")).transform;
+        var at = new[] { Vector2.zero, new Vector2(-3, 0), new Vector2(3, 0), new Vector2(0, 4), new Vector2(0, 1), new Vector2(2, 4), new Vector2(2, 1) };
+        s.Points = Many(7, i => Obj("Point" + i, at[i].x, at[i].y).transform);
+        s.Points[5].gameObject.SetActive(false);
+        s.Points[6].gameObject.SetActive(false);
+        s.HintSprite = Many(2, i => Obj("hintSprite" + i).AddComponent<SpriteRenderer>());
+        s.DistanceX = 1.5f;
+        s.DistanceY = 1f;
+        s.Sleep = 10;
+        s.SawAudio = Source(s.gameObject, "saw", 0.3f);
+        s.Audio = Source(s.gameObject, "cut", 0.2f);
+        return s;
+    }
+
+    [Fact]
+    public void Scene3CutsThreePairsThenTwoLastCutsAndOnlyTheLastSetsIsDone()
+    {
+        Melsatro_ScenesManage.isDone = false;
+        Melsatro_Scene3Script s = null;
+        Load("Melsatro_Scene3", () => s = Scene3());
+        Transform saw = s.Saw.transform;
+
+        // A stroke over the end point alone cuts nothing: it must start on the start point.
+        DragPath(saw.position, new Vector3(-6, 3, 0), new Vector3(2, 3, 0), new Vector3(2, -1, 0));
+        Assert.Equal(0, s.Index);
+        Assert.Equal(0, Count("sound cut"));
+        Assert.Equal(s.SameSprite, s.Saw.sprite);
+
+        for (int pair = 1; pair <= 3; pair++)
+        {
+            DragPath(saw.position, new Vector3(-3, -1, 0), new Vector3(-5, -1, 0), new Vector3(3, -1, 0));
+            Assert.Equal(1, s.Index);
+            RunUntil(() => s.Line2Y.gameObject.activeSelf, 5f, "the vertical guide");
+            DragPath(saw.position, new Vector3(0, 4, 0), new Vector3(0, 1, 0));
+            Assert.Equal(2, s.Index);
+            Assert.Equal(2 * pair, Count("sound cut"));
+            if (pair < 3) RunUntil(() => s.Index == 0 && s.Line1X.gameObject.activeSelf, 5f, "the next pair");
+        }
+        RunUntil(() => s.Index == 3 && s.HintParticle[1].activeSelf, 5f, "the last cuts");
+        Assert.All(new[] { 1, 2, 3, 4, 5, 6 }, i => Assert.True(s.completesC[i].activeSelf));
+        Assert.True(s.Points[5].gameObject.activeSelf);
+
+        DragPath(saw.position, new Vector3(0, 4, 0), new Vector3(0, 1, 0));
+        Assert.True(s.completesC[7].activeSelf);
+        Assert.True(s.Line3Y.gameObject.activeSelf);
+        Engine.Run(2.5f);
+        Assert.False(Melsatro_ScenesManage.isDone);
+
+        float x9 = s.completes[9].transform.position.x;
+        DragPath(saw.position, new Vector3(2, 4, 0), new Vector3(2, 1, 0));
+        Assert.True(s.completesC[9].activeSelf);
+        RunUntil(() => Melsatro_ScenesManage.isDone, 3f, "isDone");
+        Assert.Equal(4, s.Index);
+        Assert.True(s.completesC[8].activeSelf);
+        Assert.True(s.completes[9].transform.position.x > x9 + 0.5f);
+        Assert.Equal("ScheduleImageAnimationOut", s.completesC[0].GetComponent<Animator>().stateName);
+        Assert.Empty(Engine.Errors);
+    }
+}
