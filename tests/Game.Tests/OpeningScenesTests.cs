@@ -238,4 +238,193 @@ public class OpeningScenesTests : SceneTest
         Assert.Equal("ScheduleImageAnimationOut", s.completesC[0].GetComponent<Animator>().stateName);
         Assert.Empty(Engine.Errors);
     }
+
+    // ---- Scene4 ----
+
+    static Transform NumTag(int i)
+    {
+        GameObject go = Obj("tag" + i, i <= 6 ? 2 * i - 9 : 5, -3);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<CircleCollider2D>();
+        go.AddComponent<Melsatro_clickmove>().click_Audio = Source(go, "pick", 0.1f);
+        go.SetActive(i <= 6);
+        return go.transform;
+    }
+
+    [Fact]
+    public void Scene4TagsDroppedOnTheirWoodStayTheRestSlideOnAndAllNineWin()
+    {
+        Melsatro_ScenesManage.isDone = false;
+        Melsatro_clickmove.isMove = false;
+        Melsatro_Scene4Script s = null;
+        Load("Melsatro_Scene4", () =>
+        {
+            MainCamera();
+            s = new GameObject("Scene4").AddComponent<Melsatro_Scene4Script>();
+            s.NumTag = Many(10, i => i == 0 ? Obj("tag0").transform : NumTag(i));
+            s.Woods = Many(10, i => Obj("wood" + i, 2 * i - 10, 2).transform).ToList();
+            s.Woods[0].gameObject.AddComponent<Animator>().enabled = false;
+            s.Distance1 = Many(10, i => 0.8f);
+            s.Panel = Hidden(Obj("Panel"));
+            s.TagMoveSpeed = 20;
+            s.Image = Anim("Image");
+            s.true_Audio = Source(s.gameObject, "right", 0.1f);
+            s.rightparticle = Particle("rightparticle");
+        });
+        Transform[] tags = s.NumTag;
+
+        // A tag dropped on another number's wood is refused and goes back to its place.
+        Engine.Drag(tags[2].position, s.Woods[1].position);
+        Assert.Equal(new Vector3(-5, -3, 0), tags[2].position);
+        Assert.Equal(0, Count("sound right"));
+
+        for (int a = 1; a <= 9; a++)
+        {
+            RunUntil(() => !s.Panel.activeSelf, 5f, "the tags to slide");
+            Engine.Drag(tags[a].position, s.Woods[a].position);
+            Assert.Same(s.Woods[a], tags[a].parent);
+            Assert.Equal(s.Woods[a].position, tags[a].position);
+            Assert.Equal(a, Count("sound right"));
+            if (a == 1)
+            {
+                Assert.True(s.Panel.activeSelf);
+                RunUntil(() => !s.Panel.activeSelf, 5f, "the tags to slide");
+                Assert.Equal(-7f, tags[2].position.x, 0.5f);
+                Assert.Equal(1f, tags[6].position.x, 0.5f);
+                Assert.True(tags[7].gameObject.activeSelf);
+                Assert.Equal(3f, tags[7].position.x, 0.5f);
+                Assert.False(tags[8].gameObject.activeSelf);
+            }
+        }
+        Assert.True(s.isPass);
+        Assert.True(s.Woods[0].GetComponent<Animator>().enabled);
+        RunUntil(() => Melsatro_ScenesManage.isDone, 3f, "isDone");
+        Assert.Equal("ScheduleImageAnimationOut", s.Image.stateName);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- Scene5 ----
+
+    [Fact]
+    public void Scene5SixSpokenNumbersEachTakesOnlyItsMatchingChoice()
+    {
+        Melsatro_ScenesManage.isDone = false;
+        int[] order = { 3, 0, 4, 1, 5, 2 };
+        Melsatro_Scene5Script s = null;
+        Melsatro_SetDragAnimator beat = null;
+        Load("Melsatro_Scene5", () =>
+        {
+            MainCamera();
+            new GameObject("Touch").AddComponent<Melsatro_Touch>().isUseTag = true;
+            s = new GameObject("Scene5").AddComponent<Melsatro_Scene5Script>();
+            s.Points = Many(3, i => Obj("Point" + i, 3 * i - 3, -3).transform);
+            s.PlayerAudios = Source(s.gameObject, "intro", 0.3f);
+            s.BeatAudio = Source(s.gameObject, "beat", 0.3f);
+            s.trueAudio = Source(s.gameObject, "drop", 0.1f);
+            s.AudioClip = Clips("number", 7);
+            s.errorAudioClip = Clip("no", 0.3f);
+            s.Woods = Many(7, i => Obj("wood" + i, 0, 2));
+            for (int i = 0; i < 7; i++)
+            {
+                s.Woods[i].AddComponent<Animator>().enabled = false;
+                if (i < 6) s.Woods[i].tag = "n" + order[i];
+            }
+            s.Choices = Many(6, i => Engine.Asset(Tappable("choice" + i, 0, 0)));
+            for (int i = 0; i < 6; i++) s.Choices[i].tag = "n" + i;
+            s.Dog_Back = Hidden(Obj("Dog_Back", 4, 0));
+            s.BackSpeed = 50;
+            s.PlayerBackSpeed = 10;
+            s.Distances = 1;
+            s.NewChoices = new GameObject[3];
+            s.Player = Armature("Player");
+            s.Player.transform.position = new Vector3(-6, 0, 0);
+            beat = s.Woods[6].AddComponent<Melsatro_SetDragAnimator>();
+            beat.Player = Armature("beatDog", s.Woods[6].transform);
+            beat.BeatAudio = s.BeatAudio;
+        });
+        Vector3 wood = new Vector3(0, 2, 0);
+        for (int r = 0; r < 6; r++)
+        {
+            RunUntil(() => s.Points[0].childCount == 1, 15f, "the choices of round " + r);
+            Assert.Equal("number" + order[r], s.PlayerAudios.clip.name);
+            Assert.True(s.Woods[r].GetComponent<Animator>().enabled);
+            GameObject[] choices = s.Points.Select(p => p.GetChild(0).gameObject).ToArray();
+            GameObject right = choices.Single(c => c.tag == s.Woods[r].tag);
+            if (r == 0)
+            {
+                GameObject wrong = choices.First(c => c != right);
+                Vector3 home = wrong.transform.position;
+                DragPath(home, wood);
+                Assert.Equal("no", s.PlayerAudios.clip.name);
+                Assert.Equal("talk_no", s.Player.animation.lastAnimationName);
+                RunUntil(() => wrong.transform.position == home, 2f, "the wrong choice to go back");
+                Assert.Equal(0, s.WoodIdIndex);
+            }
+            DragPath(right.transform.position, wood);
+            Assert.Equal(r + 1, s.WoodIdIndex);
+            Assert.Equal(0, s.Points[0].childCount);
+            Assert.Equal("WoodStopAnimation", s.Woods[r].GetComponent<Animator>().stateName);
+            Assert.Equal("PlayerBeatAnimation" + (r + 1), s.Woods[6].GetComponent<Animator>().stateName);
+            Assert.False(s.Player.gameObject.activeSelf);
+            // The beat animation's events.
+            beat.setAnimation("beat");
+            beat.setAudios();
+            Engine.Run(4.9f);
+            Assert.True(s.BeatAudio.isPlaying);
+            Engine.Run(0.2f);
+            Assert.False(s.BeatAudio.isPlaying);
+            Assert.True(s.Player.gameObject.activeSelf);
+        }
+        RunUntil(() => Melsatro_ScenesManage.isDone, 10f, "isDone");
+        Assert.Equal("number6", s.PlayerAudios.clip.name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- Scene6 ----
+
+    [Fact]
+    public void Scene6ItemsGoOnlyToTheirOwnPointsAndFivePlacementsWin()
+    {
+        Melsatro_ScenesManage.isDone = false;
+        Melsatro_clickmove.isMove = false;
+        Melsatro_Scene6Script s = null;
+        GameObject[] items = null;
+        Load("Melsatro_Scene6", () =>
+        {
+            MainCamera();
+            s = new GameObject("Scene6").AddComponent<Melsatro_Scene6Script>();
+            s.gameObject.AddComponent<AudioSource>();
+            s.Points = Many(5, i => Obj("Point" + i, 3 * i - 6, 2).transform);
+            s.GameOb = Many(5, i => Hidden(Obj("placed" + i, 3 * i - 6, 2)));
+            items = Many(5, i => Tappable("item" + i, 3 * i - 6, -3));
+            foreach (GameObject go in items)
+            {
+                go.tag = go.name.Substring(4);
+                go.AddComponent<SpriteRenderer>();
+                go.AddComponent<Melsatro_clickmove>().click_Audio = Source(go, "pick", 0.1f);
+            }
+            s.Distance = 1;
+            s.Particles = Hidden(Obj("Particles"));
+            s.cVoice18 = Clip("cVoice18", 0.3f);
+            s.true_Audio = Source(Obj("right"), "right", 0.1f);
+        });
+
+        Engine.Drag(items[0].transform.position, s.Points[1].position);
+        Assert.Equal(new Vector3(-6, -3, 0), items[0].transform.position);
+        Assert.False(s.GameOb[0].activeSelf || s.GameOb[1].activeSelf);
+
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Drag(items[i].transform.position, s.Points[i].position);
+            Assert.True(items[i] == null);
+            Assert.True(s.GameOb[i].activeSelf);
+        }
+        Assert.Equal(5, Count("sound right"));
+        Assert.True(s.Particles.activeSelf);
+        Assert.Equal(1, Count("sound cVoice18"));
+        Engine.Run(1.9f);
+        Assert.False(Melsatro_ScenesManage.isDone);
+        RunUntil(() => Melsatro_ScenesManage.isDone, 0.5f, "isDone");
+        Assert.Empty(Engine.Errors);
+    }
 }
