@@ -427,4 +427,151 @@ public class OpeningScenesTests : SceneTest
         RunUntil(() => Melsatro_ScenesManage.isDone, 0.5f, "isDone");
         Assert.Empty(Engine.Errors);
     }
+
+    // ---- Scene7 ----
+
+    [Fact]
+    public void Scene7LightsRowsOfThreeFourAndFiveCannonsWithTheCameraMovingBetweenRows()
+    {
+        Melsatro_ScenesManage.isDone = false;
+        int[] first = { 0, 3, 7, 12 };
+        Melsatro_Scenes7Script s = null;
+        Button[] buttons = null;
+        Load("Melsatro_Scene7", () =>
+        {
+            MainCamera();
+            s = new GameObject("Scene7").AddComponent<Melsatro_Scenes7Script>();
+            s.gameObject.AddComponent<AudioSource>();
+            s.Player = Armature("Player");
+            s.Player.gameObject.AddComponent<Animator>();
+            s.PlayerAnimator = Armature("helper");
+            s.PlayerAnimator.gameObject.SetActive(false);
+            s.CameraPoints = Many(3, r => Obj("cam" + r).transform);
+            for (int r = 0; r < 3; r++) s.CameraPoints[r].position = new Vector3(20 * r, 2, -10);
+            s.Cannons = Many(12, i => Hidden(Obj("cannon" + i)).transform);
+            for (int r = 0; r < 3; r++)
+                for (int i = first[r]; i < first[r + 1]; i++) s.Cannons[i].position = new Vector3(20 * r - 6 + 2 * (i - first[r]), -2, 0);
+            s.PlayerAnimatorPoints = Many(3, r => Obj("start" + r, 20 * r + 6, -2).transform);
+            s.AudioClips = new[] { Clip("intro", 0.3f), Clip("closing", 0.3f) };
+            s.RunAdios = Source(Obj("run"), "run", 0.2f);
+            s.RunAdioss = Source(Obj("walk"), "walk", 0.2f);
+            buttons = Many(3, r => Btn("button" + r));
+            s.Button = buttons.Select(b => b.gameObject.AddComponent<Animator>()).ToArray();
+            for (int r = 0; r < 3; r++)
+            {
+                int row = r;
+                s.Button[r].enabled = false;
+                buttons[r].onClick.AddListener(() => s.ButtonEvent1(row));
+            }
+            s.PlayerMoveSpeed = s.PlayerBrakMoveSpeed = 20;
+            s.CameraMoveSpeed = 40;
+        });
+        Assert.Equal(new Vector3(0, 2, -10), Camera.main.transform.position);
+        Assert.Equal(1, Count("sound intro"));
+        for (int r = 0; r < 3; r++)
+        {
+            RunUntil(() => s.Button[r].enabled, 10f, "button " + r);
+            Assert.True(s.CameraPoints[r].position == Camera.main.transform.position);
+            Click(buttons[r]);
+            Assert.Equal("ShellButtonAnimationOut", s.Button[r].stateName);
+            if (r < 2) RunUntil(() => s.Button[r + 1].enabled, 20f, "button " + (r + 1));
+            else RunUntil(() => Melsatro_ScenesManage.isDone, 20f, "isDone");
+            Assert.Equal(Enumerable.Range(0, first[r + 1]), Enumerable.Range(0, 12).Where(i => s.Cannons[i].gameObject.activeSelf));
+            Assert.False(s.PlayerAnimator.gameObject.activeSelf);
+        }
+        Assert.Equal(1, Count("sound closing"));
+        Assert.True(s.CameraPoints[2].position == Camera.main.transform.position);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // ---- Scene8 ----
+
+    [Fact]
+    public void Scene8NineRoundsOfTapsIntoTheBagSaveAdditionAndTheBoatSailsOff()
+    {
+        Melsatro_ScenesManage.isDone = false;
+        MelsatroGameManager manager = MelsatroGameManager.getInstance();
+        manager.ephemeralData.permanentData.b_Addition = false;
+        Melsatro_Scene8Script s = null;
+        Load("Melsatro_Scene8", () =>
+        {
+            MainCamera();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            s = new GameObject("Scene8").AddComponent<Melsatro_Scene8Script>();
+            s.gameObject.AddComponent<AudioSource>();
+            s.Boat = Anim("Boat");
+            s.Anchor = Obj("Anchor").AddComponent<Image>();
+            s.NumImage = Obj("NumImage").AddComponent<Image>();
+            s.Image = Obj("Image").AddComponent<Image>();
+            s.Image.gameObject.AddComponent<Animator>();
+            s.Speed = 1;
+            s.BrakSpeed = 100;
+            s.Panel = Hidden(Obj("Panel"));
+            s.Things = Many(9, r => Obj("things" + r));
+            for (int r = 0; r < 9; r++)
+            {
+                for (int k = 0; k <= r; k++)
+                    Obj("item" + k, k - 4, -2, s.Things[r].transform).AddComponent<Button>().onClick.AddListener(() => s.ButtonSetect(true));
+                s.Things[r].SetActive(r == 0);
+            }
+            s.Things[0].transform.GetChild(0).GetComponent<Button>().enabled = false;
+            s.VoiceClips = Clips("voice", 3);
+            s.AudioClips = Clips("count", 9, 0.1f);
+            s.ClickAudio = Source(Obj("click"), "click", 0.1f);
+            s.bagAudio = Source(Obj("bag"), "bag", 0.1f);
+            s.Bag = Anim("Bag").transform;
+            s.Bag.position = new Vector3(6, 3, 0);
+            s.Panels = Rect("Panels");
+            s.HintParticle = Hidden(Obj("HintParticle"));
+            s.NumSprites = Many(10, i => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero));
+            s.Player = Armature("Player");
+            s.Player2 = Armature("Player2");
+            s.Player2.gameObject.SetActive(false);
+            s.Buttons = Btn("Buttons", false);
+            s.Buttons.onClick.AddListener(s.PlayAnimation);
+            s.TouchEvent = new GameObject("Touch").AddComponent<Melsatro_Touch>();
+            s.TouchEvent.enabled = false;
+            s.NumVoices = Many(9, i => Clip("say" + (i + 1), 0.1f));
+        });
+        RunUntil(() => s.Things[0].transform.GetChild(0).GetComponent<Button>().enabled, 5f, "the first item");
+        Assert.True(s.TouchEvent.enabled);
+        Assert.Equal(new[] { "sound voice0", "sound count0" }, Engine.Shown.Where(x => x.StartsWith("sound")));
+        for (int r = 0; r < 9; r++)
+        {
+            Button[] items = s.Things[r].GetComponentsInChildren<Button>();
+            Assert.Equal(r + 1, items.Length);
+            int said = Engine.Shown.Count;
+            foreach (Button item in items)
+            {
+                Click(item);
+                // The round goes on only once every item of it is in the bag.
+                if (r > 0 && item == items[0])
+                {
+                    RunUntil(() => !item.gameObject.activeSelf, 1f, "the item in the bag");
+                    Assert.True(s.Things[r].activeSelf);
+                }
+            }
+            Assert.Equal(Many(r + 1, k => "sound say" + (k + 1)), ShownSince(said).Where(x => x.StartsWith("sound say")));
+            if (r == 8) break;
+            RunUntil(() => s.Things[r + 1].activeSelf, 2f, "round " + (r + 1));
+            Assert.False(s.Things[r].activeSelf);
+            Assert.Same(s.NumSprites[r + 2], s.NumImage.sprite);
+            Assert.Equal("count" + (r + 1), s.gameObject.GetComponent<AudioSource>().clip.name);
+        }
+        RunUntil(() => s.Buttons.gameObject.activeSelf, 10f, "the last button");
+        Assert.True(manager.ephemeralData.permanentData.b_Addition);
+        MelsatroPerManentDATA saved = new MelsatroPerManentDATA();
+        Assert.True(manager.LoadData(Application.persistentDataPath, ref saved));
+        Assert.True(saved.b_Addition);
+        Assert.Equal(1, Count("sound voice1"));
+
+        Click(s.Buttons);
+        RunUntil(() => Melsatro_ScenesManage.isDone, 12f, "isDone");
+        Assert.True(s.Anchor.fillAmount < 1f);
+        Assert.Equal("BoatOutAnimation", s.Boat.stateName);
+        Assert.True(s.Player2.gameObject.activeSelf);
+        Assert.Equal(-20f, s.Player2.transform.position.x, 1f);
+        Assert.Equal("run", s.Player2.animation.lastAnimationName);
+        Assert.Empty(Engine.Errors);
+    }
 }
