@@ -106,8 +106,8 @@ public class MelsatroBookBag : MonoBehaviour {
     }
 
     /// <summary>
-    /// Both "last" and "next" move to the following page, because SetArithmetics only steps
-    /// forward. The name only chooses which animation trigger fires.
+    /// "last" moves to the page before and "next" to the page after; the name also chooses which
+    /// animation trigger fires.
     /// </summary>
     IEnumerator Flip(string name)
     {
@@ -117,17 +117,17 @@ public class MelsatroBookBag : MonoBehaviour {
         // is read. Otherwise the length of the previous state would be used.
         yield return 0;
         yield return new WaitForSeconds(flipAnima.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length);        
-        SetArithmetics();
+        SetArithmetics(name == "last" ? -1 : 1);
         // This short pause after the page change keeps a new flip from starting right away.
         yield return new WaitForSeconds(0.2f);
         b_flip = true;
     }
 
     /// <summary>
-    /// Hides the active page and shows the next one, going back to index 0 after the last. When no
+    /// Hides the active page and shows the one step away, wrapping round at either end. When no
     /// page is active, nothing changes.
     /// </summary>
-    private void SetArithmetics()
+    private void SetArithmetics(int step)
     {
         if (Cur_Scenename.Contains("Add"))
         {
@@ -136,12 +136,8 @@ public class MelsatroBookBag : MonoBehaviour {
                 if (AddList[i].activeSelf)
                 {
                     AddList[i].SetActive(false);
-                    // On the last index, i - Length + 1 is 0. For example, with a length of 2 and
-                    // i = 1, the next page is 0.
-                    if (i == (AddList.Length - 1))
-                        AddList[i - AddList.Length + 1].SetActive(true);
-                    else
-                        AddList[i + 1].SetActive(true);
+                    // Adding Length keeps the index positive when stepping back from page 0.
+                    AddList[(i + step + AddList.Length) % AddList.Length].SetActive(true);
                     break;
                 }
             }
@@ -153,10 +149,7 @@ public class MelsatroBookBag : MonoBehaviour {
                 if (SubList[i].activeSelf)
                 {
                     SubList[i].SetActive(false);
-                    if (i == (SubList.Length - 1))
-                        SubList[i - SubList.Length + 1].SetActive(true);
-                    else
-                        SubList[i + 1].SetActive(true);
+                    SubList[(i + step + SubList.Length) % SubList.Length].SetActive(true);
                     break;
                 }
             }
@@ -168,10 +161,7 @@ public class MelsatroBookBag : MonoBehaviour {
                 if (arithmeticsList[i].activeSelf)
                 {
                     arithmeticsList[i].SetActive(false);
-                    if (i == (arithmeticsList.Length - 1))
-                        arithmeticsList[i - arithmeticsList.Length + 1].SetActive(true);
-                    else
-                        arithmeticsList[i + 1].SetActive(true);
+                    arithmeticsList[(i + step + arithmeticsList.Length) % arithmeticsList.Length].SetActive(true);
                     break;
                 }
             }
