@@ -165,7 +165,9 @@ public class OpeningScenesTests : SceneTest
 
     Melsatro_Scene3Script Scene3()
     {
-        MainCamera();
+        Camera cam = MainCamera();
+        cam.orthographicSize = 3;
+        cam.gameObject.AddComponent<Melsatro_AutoResize>();
         new GameObject("Touch").AddComponent<Melsatro_Touch>();
         var s = new GameObject("Scene3").AddComponent<Melsatro_Scene3Script>();
         GameObject saw = Tappable("Saw", -6, -1);
@@ -200,6 +202,7 @@ public class OpeningScenesTests : SceneTest
         Melsatro_ScenesManage.isDone = false;
         Melsatro_Scene3Script s = null;
         Load("Melsatro_Scene3", () => s = Scene3());
+        Assert.Equal(5f, Camera.main.orthographicSize, 3);
         Transform saw = s.Saw.transform;
 
         // A stroke over the end point alone cuts nothing: it must start on the start point.
