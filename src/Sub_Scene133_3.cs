@@ -219,6 +219,7 @@ public class Sub_Scene133_3 : MonoBehaviour
     /// </summary>
     IEnumerator CrabAttack()
     {
+        MelsatroGameManager.getInstance().ephemeralData.b_input = false;
         panel.GetComponent<Animator>().SetTrigger("ToZero");
         b_time = false;
         b_showHintpoint = false;
