@@ -45,13 +45,12 @@ namespace DragonBones
         readonly float started = Time.time;
         readonly int playTimes;
         public readonly string name;
-        public float timeScale = 1f;
 
         internal AnimationState(string name, int playTimes) { this.name = name; this.playTimes = playTimes; }
 
         public float totalTime { get { return PlaceholderTime; } }
-        float elapsed { get { return (Time.time - started) * timeScale; } }
-        public bool isCompleted { get { return playTimes > 0 && elapsed >= playTimes * totalTime; } }
+        float elapsed { get { return Time.time - started; } }
+        bool isCompleted { get { return playTimes > 0 && elapsed >= playTimes * totalTime; } }
         public bool isPlaying { get { return !isCompleted; } }
         /// <summary>The time within the current loop; the end, once the last loop is done.</summary>
         public float currentTime { get { return isCompleted ? totalTime : elapsed % totalTime; } }

@@ -318,7 +318,7 @@ namespace UnityEngine
             GameObject go = new GameObject(source.name);
             map[source] = go;
             go.activeSelfValue = source.activeSelfValue;
-            go.tag = source.tag; go.layer = source.layer;
+            go.tag = source.tag;
             if (source.transform is RectTransform) go.AddComponent<RectTransform>();
             Transform t = go.transform;
             map[source.transform] = t;
@@ -470,9 +470,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static float fixedDeltaTime { get { return Engine.FrameTime; } }
         public static float time { get { return (float)Engine.now; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
@@ -504,7 +502,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
     }
 
     /// <summary>The art and sound are missing: each asset is a blank placeholder named after the

@@ -30,7 +30,6 @@ namespace UnityEngine
         {
             get { return playing && clip != null && (loop || Engine.now - started < clip.length); }
         }
-        public float time { get { return isPlaying ? (float)((Engine.now - started) % clip.length) : 0f; } }
         public void Play()
         {
             if (clip == null) return;
@@ -69,7 +68,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
         public Vector2 size = Vector2.one;
     }
 
@@ -83,10 +82,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string name;
         public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
-        public bool IsName(string stateName) { return name == stateName; }
     }
 
     public class Animator : Behaviour
@@ -94,7 +90,6 @@ namespace UnityEngine
         /// <summary>The length of every state: the clips are missing.</summary>
         public const float PlaceholderLength = 1f;
         string state = "";
-        double started;
 
         /// <summary>The current state, for the host to read: Play sets it; a trigger leads to the
         /// state of the same name, since the controller's transitions are missing.</summary>
@@ -103,13 +98,12 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             state = stateName;
-            started = Engine.now;
             Engine.Show("animator " + name + ": " + stateName);
         }
         public void SetTrigger(string name) { Play(name); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { name = state, length = PlaceholderLength, normalizedTime = (float)(Engine.now - started) / PlaceholderLength };
+            return new AnimatorStateInfo { length = PlaceholderLength };
         }
     }
 }

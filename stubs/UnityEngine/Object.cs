@@ -51,7 +51,6 @@ namespace UnityEngine
         internal bool isAsset;
         internal int order;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -126,21 +125,7 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
         }
 
-        public static GameObject Find(string name)
-        {
-            string[] path = name.Trim('/').Split('/');
-            foreach (GameObject go in Engine.objects)
-            {
-                if (go.destroyed || !go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
-                Transform t = go.transform;
-                int i = path.Length - 2;
-                for (; i >= 0 && t.parent != null && t.parent.name == path[i]; i--) t = t.parent;
-                if (i < 0 && (!name.StartsWith("/") || t.parent == null)) return go;
-            }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) { return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+        public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name); }
     }
 
     public class Component : Object
@@ -173,7 +158,6 @@ namespace UnityEngine
                 if (awoken && gameObject.activeInHierarchy) Engine.Send(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -187,8 +171,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.owner == this && c.root == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -223,7 +205,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
 
         public Transform Find(string n)
         {
@@ -275,9 +256,6 @@ namespace UnityEngine
         {
             get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
         }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -295,10 +273,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
     }
 
-    public class RectTransform : Transform
-    {
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = value; } }
-    }
+    public class RectTransform : Transform { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }

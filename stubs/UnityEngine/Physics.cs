@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal static readonly List<Camera> all = new List<Camera>();
         public const int pixelWidth = 1280, pixelHeight = 720;
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float aspect = pixelWidth / (float)pixelHeight;
 
@@ -42,7 +41,7 @@ namespace UnityEngine
         /// <summary>Corners of the shape's box in its object's space.</summary>
         internal abstract Vector2 Extent { get; }
 
-        public bool OverlapPoint(Vector2 point)
+        internal bool OverlapPoint(Vector2 point)
         {
             Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
             return Contains(new Vector2(local.x - offset.x, local.y - offset.y));
@@ -71,38 +70,22 @@ namespace UnityEngine
         internal override Vector2 Extent { get { return new Vector2(radius, radius); } }
     }
 
+    /// <summary>The points are scene data that src never reads; this one is the unit square.</summary>
     public class PolygonCollider2D : Collider2D
     {
-        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(-0.5f, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0.5f, -0.5f) };
-        internal override bool Contains(Vector2 p)
-        {
-            bool inside = false;
-            for (int i = 0, j = points.Length - 1; i < points.Length; j = i++)
-                if ((points[i].y > p.y) != (points[j].y > p.y) &&
-                    p.x < (points[j].x - points[i].x) * (p.y - points[i].y) / (points[j].y - points[i].y) + points[i].x)
-                    inside = !inside;
-            return inside;
-        }
-        internal override Vector2 Extent
-        {
-            get { return new Vector2(points.Max(q => Math.Abs(q.x)), points.Max(q => Math.Abs(q.y))); }
-        }
+        internal override bool Contains(Vector2 p) { return Math.Abs(p.x) <= 0.5f && Math.Abs(p.y) <= 0.5f; }
+        internal override Vector2 Extent { get { return new Vector2(0.5f, 0.5f); } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Transform transform { get { return collider?.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics2D
@@ -127,7 +110,7 @@ namespace UnityEngine
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
         {
             if (direction != Vector2.zero) throw new NotSupportedException("the stand-in casts at a point only");
-            return Hits(origin).Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
+            return Hits(origin).Select(c => new RaycastHit2D { collider = c }).ToArray();
         }
 
         static bool Overlap(Collider2D a, Collider2D b)
@@ -168,8 +151,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Engine.SendToObject(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                    Engine.SendToObject(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                    Engine.SendToObject(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
+                    Engine.SendToObject(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
                 }
             }
             touching.Clear();
