@@ -15,7 +15,7 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
-    protected readonly string saveDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    readonly string saveDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
     protected SceneTest()
     {
