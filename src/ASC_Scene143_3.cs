@@ -68,10 +68,11 @@ public class ASC_Scene143_3 : MonoBehaviour {
 			} else if (Input.GetMouseButtonUp (0)) {
 				if (Cur_obj != null) {
 					if(Cur_obj.name.Contains("bar")){
-						// A bar counts as removed only once it is dragged past x = ±3.3. It is
-						// then faded and deactivated, so it cannot be counted again.
+						// A bar counts as removed only once it is dragged past x = ±3.3. Its
+						// collider is then turned off while it fades, so it cannot be counted again.
 						if (Cur_obj.transform.position.x < -3.3f || Cur_obj.transform.position.x > 3.3f) {
 							MelsatroSoundManager.Instance.PlaySound (rightaudio);
+							Cur_obj.GetComponent<BoxCollider2D>().enabled = false;
 							StartCoroutine (ColorAlphaTo (Cur_obj));
 
 							Cur_BarNum -= 1;
@@ -211,6 +212,7 @@ public class ASC_Scene143_3 : MonoBehaviour {
 			for(int i = 2;i < doorS[i_bout].transform.childCount;i++)
 			{
 				doorS[i_bout].transform.GetChild(i).gameObject.SetActive(true);
+				doorS[i_bout].transform.GetChild(i).GetComponent<BoxCollider2D>().enabled = true;
 				StartCoroutine (ColorAlphaTo (doorS[i_bout].transform.GetChild(i).gameObject,0,1,true));
 				yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(doorS[i_bout].transform.GetChild(i).gameObject, new Vector3(-0.1f,doorS[i_bout].transform.GetChild(i).position.y,doorS[i_bout].transform.GetChild(i).position.z), speed * 3, true));
 			}

@@ -745,8 +745,17 @@ public class MixedDoorsTests : SceneTest
             int m = D(s.Minuendnum), sub = D(s.Subtractounum);
             Assert.Equal(5 - d, m);
             Assert.InRange(sub, d == 2 ? 1 : 2, m - 1);
-            DragOff(Bars(s.doorS[d]), sub);
-            if (d == 0) Assert.True(s.Handpoint.activeSelf);
+            if (d == 0)
+            {
+                // A bar grabbed again while it fades and dragged out once more counts once.
+                Transform bar = Bars(s.doorS[0])[0];
+                Engine.Drag(bar.position, new Vector3(4.5f, bar.position.y, 0));
+                Engine.Drag(bar.position, bar.position + new Vector3(0.5f, 0, 0));
+                Engine.Run(1.5f);
+                DragOff(Bars(s.doorS[0]), sub - 1);
+                Assert.True(s.Handpoint.activeSelf);
+            }
+            else DragOff(Bars(s.doorS[d]), sub);
             Engine.Tap("switch0");
             Assert.False(s.Handpoint.activeSelf);
             GameObject door = s.doorS[d];
