@@ -251,7 +251,6 @@ public class Melsatro_Scene5Script : MonoBehaviour
         // WoodIdIndex < 6 stops input after the sixth round, when only the closing clip remains.
         if (Melsatro_Touch.DrodGameObject != null && Input.GetMouseButtonUp(0) && !isStart && WoodIdIndex < 6)
         {
-            trueAudio.Play();
             //点击的物体有一定的范围，出现物体
         if (Vector2.Distance(Woods[WoodIdIndex].transform.position, Melsatro_Touch.DrodGameObject.transform.position) <= Distances)
           {
@@ -260,6 +259,7 @@ public class Melsatro_Scene5Script : MonoBehaviour
                 // returns.
                 if (Woods[WoodIdIndex].gameObject.CompareTag(Melsatro_Touch.DrodGameObject.tag))
                 {
+                    trueAudio.Play();
                     DesPointsWood();
                     Woods[WoodIdIndex].GetComponent<Animator>().Play("WoodStopAnimation");
 

@@ -358,12 +358,14 @@ public class OpeningScenesTests : SceneTest
                 GameObject wrong = choices.First(c => c != right);
                 Vector3 home = wrong.transform.position;
                 DragPath(home, wood);
+                Assert.False(s.trueAudio.isPlaying);
                 Assert.Equal("no", s.PlayerAudios.clip.name);
                 Assert.Equal("talk_no", s.Player.animation.lastAnimationName);
                 RunUntil(() => wrong.transform.position == home, 2f, "the wrong choice to go back");
                 Assert.Equal(0, s.WoodIdIndex);
             }
             DragPath(right.transform.position, wood);
+            Assert.True(s.trueAudio.isPlaying);
             Assert.Equal(r + 1, s.WoodIdIndex);
             Assert.Equal(0, s.Points[0].childCount);
             Assert.Equal("WoodStopAnimation", s.Woods[r].GetComponent<Animator>().stateName);
