@@ -18,7 +18,9 @@ public class Melsatro_ScenesButtonEvent : MonoBehaviour
     {
         Buttons = GetComponent<Button>();
         Buttons.onClick.AddListener(gotoScene);
-        GotoAudio = GetComponent<AudioSource>();
+        // A sound set from another object is kept; only a missing one is taken from this object.
+        if (GotoAudio == null)
+            GotoAudio = GetComponent<AudioSource>();
     }
 
     public void gotoScene()

@@ -84,6 +84,18 @@ public class OpeningTests : SceneTest
                 RunUntil(() => ActiveScene == kind.scene, 0.2f, kind.scene);
                 Assert.Equal(1, ShownSince(seen).Count(x => x.StartsWith("scene")));
             }
+        // The scene button's sound may sit on another object.
+        Load("Melsatro_Scene2", () =>
+        {
+            GameObject go = Obj("button");
+            go.AddComponent<Button>();
+            Melsatro_ScenesButtonEvent e = go.AddComponent<Melsatro_ScenesButtonEvent>();
+            e.SceneName = "Melsatro_Scene3";
+            e.GotoAudio = Source(Obj("speaker"), "press", 0.3f);
+        });
+        Engine.Step();
+        Engine.PressEscape();
+        RunUntil(() => ActiveScene == "Melsatro_Scene3", 0.5f, "Melsatro_Scene3");
         Assert.Empty(Engine.Errors);
     }
 
