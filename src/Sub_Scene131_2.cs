@@ -207,8 +207,9 @@ public class Sub_Scene131_2 : MonoBehaviour {
                         // A raised sorting order keeps the dragged bar drawn above the others. It
                         // is set back to 2 on release.
                         cur_obj.GetComponent<SpriteRenderer>().sortingOrder=550;
+                        // Only a bar is dragged; the start object stays where it is.
+                        b_move = true;
 					}
-                    b_move = true;
                 }
 			}
 			else if (Input.GetMouseButtonUp(0))
