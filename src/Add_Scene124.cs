@@ -147,8 +147,7 @@ public class Add_Scene124 : MonoBehaviour {
             #endregion
 
             #region 挑战模式成功 跳转到结果页面
-            // Nothing stops this from firing again on later frames, so LoadSceneAsync may be
-            // started once per frame until the scene changes.
+            // LoadSceneAsync turns b_input off before its first wait, so this fires only once.
             if (cur_mode == OperatMode.Attack && allEnemyNum == 0 && cur_bout == 3)
             {
                 StartCoroutine(MelsatroGameManager.getInstance().LoadSceneAsync("Add_Scene125", 0));

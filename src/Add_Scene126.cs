@@ -394,7 +394,8 @@ public class Add_Scene126 : MonoBehaviour
 
         // When the holder runs out of nails before the total is used up, it is destroyed and the
         // next round begins; the last nail leaves it for End to put away.
-        if (cur_nailNum != 0 && cur_tool.GetComponent<Add_tool>().GetNailNum() == 0)
+        // A second hammer ending after the first has put the holder away finds it null.
+        if (cur_nailNum != 0 && cur_tool != null && cur_tool.GetComponent<Add_tool>().GetNailNum() == 0)
         {
             b_nail = false;
             Destroy(cur_tool);

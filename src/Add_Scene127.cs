@@ -82,15 +82,15 @@ public class Add_Scene127 : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the boat's "tilt" every 10 seconds; this loop never ends and stops only with the
-    /// scene.
+    /// Plays the boat's "tilt" every 10 seconds until the boat is tapped; this loop never ends
+    /// and stops only with the scene.
     /// </summary>
     IEnumerator Freewinds()
     {
         while (true)
         {
             f_time += Time.deltaTime;
-            if (f_time >= timerMax)
+            if (f_time >= timerMax && Boat.GetComponent<BoxCollider2D>().enabled)
             {
                 f_time = 0;
                 BoatArmature.animation.Play("tilt"); ;

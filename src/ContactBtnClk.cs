@@ -27,8 +27,8 @@ public class ContactBtnClk : MonoBehaviour {
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass jni = new AndroidJavaClass(Const.Instance.JAVA_CLASS);
-            jni.CallStatic("jniOpenPrivaPolicy");
+            using (AndroidJavaClass jni = new AndroidJavaClass(Const.Instance.JAVA_CLASS))
+                jni.CallStatic("jniOpenPrivaPolicy");
         }
     }
 

@@ -100,8 +100,8 @@ public class LoadHome : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
         {
             // 检测Android环境变量
-            AndroidJavaClass agent = new AndroidJavaClass(Const.Instance.JAVA_CLASS);
-            agent.CallStatic("jniOpenPrivaPolicy");
+            using (AndroidJavaClass agent = new AndroidJavaClass(Const.Instance.JAVA_CLASS))
+                agent.CallStatic("jniOpenPrivaPolicy");
         }
     }
 }

@@ -88,7 +88,8 @@ public class Melsatro_clickmove : MonoBehaviour
     void Update()
     {
         // 如果鼠标射中物体就执行协程
-        if (TarRaycast())
+        // Every tool runs this raycast, so only the one that was hit drags itself.
+        if (TarRaycast() && target == this.gameObject)
         {
             if (Input.GetMouseButton(0))
             {

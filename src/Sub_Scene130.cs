@@ -251,6 +251,8 @@ public class Sub_Scene130 : MonoBehaviour {
             small_OctopusArmature.animation.Play("5hit");
             yield return 0;
             yield return new WaitForSeconds(small_OctopusArmature.animation.lastAnimationState.totalTime);
+            // The countdown may have ended during the hit and destroyed the octopus already.
+            if(cur_octopus==null) yield break;
             // Detaching it from the boat makes the fall a straight world-space drop, unaffected by
             // the boat's tilt.
             cur_octopus.transform.parent=null;

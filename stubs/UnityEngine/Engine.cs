@@ -546,12 +546,13 @@ namespace UnityEngine
     }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public class AndroidJavaClass
+    public class AndroidJavaClass : IDisposable
     {
         readonly string className;
         public AndroidJavaClass(string className) { this.className = className; }
         // There is no Java side here; the calls run only on Android, which this is not.
         public T CallStatic<T>(string methodName, params object[] args) { throw new PlatformNotSupportedException(className + "." + methodName); }
         public void CallStatic(string methodName, params object[] args) { throw new PlatformNotSupportedException(className + "." + methodName); }
+        public void Dispose() { }
     }
 }
