@@ -24,7 +24,9 @@ public class Melsatro_ScenesManage : MonoBehaviour {
 	void Start () {
 
         Image = GetComponent<Animator>();
-        GotoAudio = GetComponent<AudioSource>();
+        // A sound set from another object is kept; only a missing one is taken from this object.
+        if (GotoAudio == null)
+            GotoAudio = GetComponent<AudioSource>();
         
 	}
 

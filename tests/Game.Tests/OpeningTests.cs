@@ -24,8 +24,11 @@ public class OpeningTests : SceneTest
             {
                 GameObject go = Obj("ScenesManage");
                 fade = go.AddComponent<Animator>();
-                Source(go, "goto", 0.5f);
-                go.AddComponent<Melsatro_ScenesManage>().SceneName = "Melsatro_Scene7";
+                // The sound sits on the object itself, or on another one.
+                AudioSource sound = Source(seed == 0 ? go : Obj("speaker"), "goto", 0.5f);
+                Melsatro_ScenesManage manage = go.AddComponent<Melsatro_ScenesManage>();
+                manage.SceneName = "Melsatro_Scene7";
+                if (seed != 0) manage.GotoAudio = sound;
             });
             Engine.Run(0.5f);
             Assert.Equal("", fade.stateName);
