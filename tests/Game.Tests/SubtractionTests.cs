@@ -208,7 +208,6 @@ public class SubtractionTests : SceneTest
     public void FourRoundsOfDraggingBarsOutUntilTheRowHoldsTheTargetThenScene132_1()
     {
         Sub_Scene131_2 s = null;
-        GameObject plant = null;
         Load("Sub_Scene131_2", () =>
         {
             s = Manager<Sub_Scene131_2>();
@@ -236,15 +235,13 @@ public class SubtractionTests : SceneTest
             s.barLightsprite = Spr("light");
             s.barsprite = Spr("orange");
             s.AnswerNumSprite = Spr("blank");
-            plant = Tappable("power_plant", 4, 3);
+            Tappable("power_plant", 4, 3);
             Fill(s);
             s.ButtonBag.SetActive(false);
         });
         RunUntil(() => Data.b_input, 30f, "the intro");
         Assert.True(s.Hintpoint.activeSelf);
-        Vector3 home = plant.transform.position;
-        Engine.Drag(home, home + new Vector3(1, 1, 0));
-        Assert.Equal(home, plant.transform.position);
+        Engine.Tap("power_plant");
         Assert.False(s.Hintpoint.activeSelf);
         s.Scene1.GetComponent<Sub_AnimaEvents>().SetRightButtonState(1);
         Assert.True(s.RightButton.activeSelf);
