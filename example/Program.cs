@@ -44,8 +44,8 @@ static class Program
     {
         MainCamera();
         LoadHome load = new GameObject("LoadHome").AddComponent<LoadHome>();
-        load.dbDog = Armature<DragonBones_solvavel.UnityArmatureComponent>("dbDog", null);
-        load.dbTittle = Armature<DragonBones_solvavel.UnityArmatureComponent>("dbTittle", null);
+        load.dbDog = Armature("dbDog", null);
+        load.dbTittle = Armature("dbTittle", null);
         load.dbDog.gameObject.SetActive(false);
         load.dbTittle.gameObject.SetActive(false);
         load.bar = new GameObject("bar", typeof(RectTransform)).AddComponent<Image>();
@@ -61,8 +61,8 @@ static class Program
         GameObject dog = new GameObject("Dog");
         dog.transform.localPosition = new Vector3(-3.86f, -4.14f, 0);
         dog.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-        Armature<DragonBones.UnityArmatureComponent>("dog_z", dog.transform);
-        Armature<DragonBones.UnityArmatureComponent>("dog_b", dog.transform);
+        Armature("dog_z", dog.transform);
+        Armature("dog_b", dog.transform);
         GameObject anchor = new GameObject("anchor");
         anchor.transform.localPosition = new Vector3(5f, -2f, 0);
         anchor.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
@@ -85,11 +85,11 @@ static class Program
         cam.AddComponent<Camera>();
     }
 
-    static T Armature<T>(string name, Transform parent) where T : DragonBones.UnityArmatureComponent
+    static DragonBones.UnityArmatureComponent Armature(string name, Transform parent)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
+        return go.AddComponent<DragonBones.UnityArmatureComponent>();
     }
 
     static AudioSource Source(GameObject go, string clip, float seconds)

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public class LoadHome : MonoBehaviour
 {
-    public DragonBones_solvavel.UnityArmatureComponent dbDog;
-    public DragonBones_solvavel.UnityArmatureComponent dbTittle;
+    public DragonBones.UnityArmatureComponent dbDog;
+    public DragonBones.UnityArmatureComponent dbTittle;
     public Image bar;
     public string home;
     bool isSceneReady;

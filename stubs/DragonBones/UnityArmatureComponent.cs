@@ -60,9 +60,3 @@ namespace DragonBones
     public class WorldClock { }
     public class EventObject { }
 }
-
-namespace DragonBones_solvavel
-{
-    /// <summary>The same component under the second runtime's namespace (LoadHome).</summary>
-    public class UnityArmatureComponent : DragonBones.UnityArmatureComponent { }
-}

@@ -10,8 +10,8 @@ public class CoreTests : SceneTest
     {
         MainCamera();
         LoadHome load = new GameObject("LoadHome").AddComponent<LoadHome>();
-        load.dbDog = Armature<DragonBones_solvavel.UnityArmatureComponent>("dbDog");
-        load.dbTittle = Armature<DragonBones_solvavel.UnityArmatureComponent>("dbTittle");
+        load.dbDog = Armature("dbDog");
+        load.dbTittle = Armature("dbTittle");
         load.dbDog.gameObject.SetActive(false);
         load.dbTittle.gameObject.SetActive(false);
         load.bar = new GameObject("bar", typeof(RectTransform)).AddComponent<Image>();

@@ -77,14 +77,9 @@ public abstract class SceneTest : IDisposable
         return go;
     }
 
-    protected static T Armature<T>(string name, Transform parent = null) where T : DragonBones.UnityArmatureComponent
-    {
-        return Obj(name, 0, 0, parent).AddComponent<T>();
-    }
-
     protected static DragonBones.UnityArmatureComponent Armature(string name, Transform parent = null)
     {
-        return Armature<DragonBones.UnityArmatureComponent>(name, parent);
+        return Obj(name, 0, 0, parent).AddComponent<DragonBones.UnityArmatureComponent>();
     }
 
     protected static AudioClip Clip(string name, float seconds = 1f)
