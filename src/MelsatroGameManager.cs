@@ -203,7 +203,7 @@ public class MelsatroGameManager : MonoBehaviour {
         cur_particle.transform.position = Getmouspos();
     }
     //位置数组打乱
-    public void OutoforderTransform(GameObject[] objsArray, bool b = false)
+    public void OutoforderTransform(GameObject[] objsArray, bool swapPositions = false)
     {
         int len = objsArray.Length;
         for (int i = 0; i < len - 1; i++)
@@ -212,7 +212,7 @@ public class MelsatroGameManager : MonoBehaviour {
             // and with fewer than two values to choose from its loop never ends.
             int[] rand = GetRandoms(2, 0, len);
 
-            if (b)
+            if (swapPositions)
             {
 
                 Vector3 pos = objsArray[rand[0]].transform.position;
@@ -228,8 +228,7 @@ public class MelsatroGameManager : MonoBehaviour {
     public Vector2 Getmouspos()
     {
         Vector3 v = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 vv = new Vector2(v.x, v.y);
-        return vv;
+        return new Vector2(v.x, v.y);
     }
     public GameObject RayCast_obj()
     {
@@ -242,26 +241,26 @@ public class MelsatroGameManager : MonoBehaviour {
     //之间随机数
     public int[] GetRandoms(int sum, int min, int max)
     {
-        int[] array = new int[sum];
+        int[] result = new int[sum];
         int i = 0;
         while (i < sum)
         {
-            int num = UnityEngine.Random.Range(min, max);
-            bool flag = false;
+            int value = UnityEngine.Random.Range(min, max);
+            bool taken = false;
             for (int m = 0; m < i; m++)
             {
-                if (num == array[m])
+                if (value == result[m])
                 {
-                    flag = true;
+                    taken = true;
                 }
             }
-            if (!flag)
+            if (!taken)
             {
-                array[i] = num;
+                result[i] = value;
                 i++;
             }
         }
-        return array;
+        return result;
     }
     /// <summary>
     /// 判断两个之间长度
@@ -279,9 +278,9 @@ public class MelsatroGameManager : MonoBehaviour {
         else
             return false;
     }
-    public bool GetTwoObjLenth(GameObject go1, Vector3 go2, float len = 0.5f)
+    public bool GetTwoObjLenth(GameObject go1, Vector3 pos, float len = 0.5f)
     {
-        if ((go1.transform.position - go2).sqrMagnitude <= len)
+        if ((go1.transform.position - pos).sqrMagnitude <= len)
             return true;
         else
             return false;

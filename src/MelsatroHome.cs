@@ -23,7 +23,7 @@ public class MelsatroHome : MonoBehaviour {
     public GameObject clickparticle;
 
     private bool b_dog = true;
-    private enum st {
+    private enum DogState {
         st_z,
         st_b,
     }
@@ -50,7 +50,7 @@ public class MelsatroHome : MonoBehaviour {
         dog_zArmature = dog_z.GetComponent<DragonBones.UnityArmatureComponent>();
         dog_bArmature = dog_b.GetComponent<DragonBones.UnityArmatureComponent>();
 
-        SetDogActive(st.st_z, "stand");
+        SetDogActive(DogState.st_z, "stand");
         MelsatroGameManager.getInstance().ephemeralData.b_input = true;
     }
     private void Update()
@@ -97,40 +97,40 @@ public class MelsatroHome : MonoBehaviour {
     IEnumerator DogAnimation()
     {
         b_dog = false;
-        SetDogActive(st.st_b,"walk_hammer");
+        SetDogActive(DogState.st_b,"walk_hammer");
         //播放音乐
         runaudio.Play();
         yield return MelsatroGameManager.getInstance().MoveToPositionOnLine(dog, new Vector3(0, -4.14f), 4f);
-        SetDogActive(st.st_b, "beat1");
+        SetDogActive(DogState.st_b, "beat1");
         runaudio.Stop();
         brckaudio.Play();
         // This waits one frame after Play so that lastAnimationState points to the new animation
         // before its totalTime is read.
         yield return 0;
         yield return new WaitForSeconds(dog_bArmature.animation.lastAnimationState.totalTime);
-        SetDogActive(st.st_b, "beat3");
+        SetDogActive(DogState.st_b, "beat3");
         yield return 0;
         yield return new WaitForSeconds(dog_bArmature.animation.lastAnimationState.totalTime);
-        SetDogActive(st.st_b, "beat2");
+        SetDogActive(DogState.st_b, "beat2");
         yield return 0;
         yield return new WaitForSeconds(dog_bArmature.animation.lastAnimationState.totalTime);
         brckaudio.Stop();
-        SetDogActive(st.st_b, "walk_hammer");
+        SetDogActive(DogState.st_b, "walk_hammer");
         runaudio.Play();
         yield return MelsatroGameManager.getInstance().MoveToPositionOnLine(dog, new Vector3(-3.86f, -4.14f, 0), 4f);
-        SetDogActive(st.st_z, "stand");
+        SetDogActive(DogState.st_z, "stand");
         runaudio.Stop();
         b_dog = true;
     }
-    private void SetDogActive(st _st,  string _name)
+    private void SetDogActive(DogState _st,  string _name)
     {
-        if (_st == st.st_z)
+        if (_st == DogState.st_z)
         {
             dog_z.SetActive(true);
             dog_b.SetActive(false);
             dog_zArmature.animation.Play(_name);
          }
-        else if (_st == st.st_b)
+        else if (_st == DogState.st_b)
         {
             dog_z.SetActive(false);
             dog_b.SetActive(true);

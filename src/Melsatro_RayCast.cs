@@ -48,7 +48,6 @@ public class Melsatro_RayCast : MonoBehaviour {
 	}
 	private Vector2 Getmouspos() {
 		Vector3 v = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		Vector2 vv = new Vector2(v.x, v.y);
-		return vv;
+		return new Vector2(v.x, v.y);
 	}
 }

@@ -16,7 +16,7 @@ public class Melsatro_clickmove : MonoBehaviour
     public int Bx = 128;//蓝色变化参数
 
     private Color originalColor; //定义专门接受当前颜色的变量  鼠标移走后背景颜色回到原始状态
-    private SpriteRenderer apple;
+    private SpriteRenderer spriteRenderer;
 
     public ParticleSystem clickParticle;                        // 点击粒子特效
 
@@ -56,8 +56,8 @@ public class Melsatro_clickmove : MonoBehaviour
         ClickObject = this;
         cam = Camera.main.GetComponent<Camera>();
         Pos = this.gameObject.transform.position;
-        apple = GetComponent<SpriteRenderer>();//获取对象课件渲染器
-        originalColor = apple.sharedMaterial.color;//获取材料球上的初始颜色
+        spriteRenderer = GetComponent<SpriteRenderer>();//获取对象课件渲染器
+        originalColor = spriteRenderer.sharedMaterial.color;//获取材料球上的初始颜色
     }
     // 协程，延时赋值位置
     IEnumerator P()
@@ -76,13 +76,13 @@ public class Melsatro_clickmove : MonoBehaviour
         {
             // The 0-255 fields are scaled to 0-1; the defaults 195,147,128 give about
             // (0.76,0.58,0.50).
-            apple.material.color = new Color(Rx / 255f, Gx / 255f, Bx / 255f, 1f);
+            spriteRenderer.material.color = new Color(Rx / 255f, Gx / 255f, Bx / 255f, 1f);
         }
     }
     void OnMouseExit()//鼠标移开执行的方法
     {
         // Restores the colour read from the shared material at Start.
-        apple.material.color = originalColor;
+        spriteRenderer.material.color = originalColor;
     }
     // 更新
     void Update()
