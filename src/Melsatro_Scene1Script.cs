@@ -179,8 +179,7 @@ public class Melsatro_Scene1Script : MonoBehaviour
         yield return new WaitForSeconds(Player.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length-0.25f);
         SceneChangeModel.GetComponent<Animator>().Play("ScheduleImageAnimationOut");
         yield return new WaitForSeconds(0.5f);
-        AsyncOperation curoperation =  SceneManager.LoadSceneAsync("Melsatro_Scene2");
-        yield return curoperation;
+        yield return SceneManager.LoadSceneAsync("Melsatro_Scene2");
       
     }
 
@@ -188,8 +187,7 @@ public class Melsatro_Scene1Script : MonoBehaviour
     Vector2 Getmouspos()
     {
         Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 mousepos = new Vector2(mouseWorldPos.x, mouseWorldPos.y);
-        return mousepos;
+        return new Vector2(mouseWorldPos.x, mouseWorldPos.y);
     }
     // 检测射线碰撞体
     GameObject RayCast_obj()

@@ -62,7 +62,7 @@ public class Melsatro_Scene8Script : MonoBehaviour {
     /// Index into NumVoices for the next spoken number. It resets to zero each round, so NumVoices
     /// needs at least nine clips.
     /// </summary>
-    private int iTmp = 0;
+    private int voiceIndex = 0;
 	// Use this for initialization
     void Start () {
 
@@ -152,8 +152,8 @@ public class Melsatro_Scene8Script : MonoBehaviour {
         // earlier items are still flying, and the round check happens in whichever InBag arrives
         // afterwards.
         Cur_NumMax--;
-        MelsatroSoundManager.Instance.PlayVoice(NumVoices[iTmp], 1f);
-        iTmp++;
+        MelsatroSoundManager.Instance.PlayVoice(NumVoices[voiceIndex], 1f);
+        voiceIndex++;
         ClickAudio.Play();
 
         if (clickParticle != null) {
@@ -196,7 +196,7 @@ public class Melsatro_Scene8Script : MonoBehaviour {
                 // For example, after round 0 ThingsID is 1, so Cur_NumMax is 2 and NumSprites[2]
                 // is shown. NumSprites needs at least ten entries and AudioClips at least nine.
                 Cur_NumMax = ThingsID+1;
-                iTmp = 0;
+                voiceIndex = 0;
                 NumImage.sprite = NumSprites[Cur_NumMax];
 				
                 audioSource.clip = AudioClips[ThingsID];

@@ -92,7 +92,7 @@ public class Melsatro_Scene3Script : MonoBehaviour
         if (Melsatro_Touch.isTouch)
         {
             
-            // Time.time * Sleep gives the frame rate, so at Sleep = 10 and 0.35 s the index is 3 %
+            // Sleep is the saw's frames per second, so at Sleep = 10 and 0.35 s the index is 3 %
             // Length. The modulo keeps it inside the array.
             Saw.sprite = SawSprite[(int)(Time.time * Sleep) % SawSprite.Length];
 

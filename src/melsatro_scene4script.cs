@@ -39,7 +39,7 @@ public class Melsatro_Scene4Script : MonoBehaviour
 
     void Start()
     {
-        // Tags up to index 7 start visible. Each placement reveals the next one until index 9.
+        // Tags before index 7 start visible. Each placement reveals the next one, up to index 9.
         TagID = 7;
     }
 

@@ -182,10 +182,10 @@ public class Melsatro_Scene5Script : MonoBehaviour
     {
         Woods[6].GetComponent<Animator>().enabled = false;
 
-        Vector2 vector2 = Player.transform.localScale;
-        vector2.x = -vector2.x;
+        Vector2 scale = Player.transform.localScale;
+        scale.x = -scale.x;
 
-        Player.transform.localScale = vector2;
+        Player.transform.localScale = scale;
     }
 
     public void SetWood(int WoodNum)
