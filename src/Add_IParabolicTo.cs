@@ -46,7 +46,8 @@ public class Add_IParabolicTo : MonoBehaviour {
         // t=0.5, v=2.5.
         var l_VerticalVelocity = -p_Gravity * p_Time / 2f;
 
-        // Equals p_Time for negative gravity; zero or positive gravity gives zero or infinity.
+        // Equals p_Time for any non-zero gravity; zero gravity gives NaN, so the loop below does not
+        // run.
         var l_Time = this.ParabolicTime(l_VerticalVelocity, p_Gravity);
         float l_Timer = 0f;
 

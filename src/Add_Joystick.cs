@@ -75,7 +75,6 @@ public class Add_Joystick : MonoBehaviour, IPointerDownHandler
     {
         // Needs a camera tagged MainCamera; UI positions are set in world space from the mouse.
         Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 e = new Vector2(mousePos.x, mousePos.y);
-        return e;
+        return new Vector2(mousePos.x, mousePos.y);
     }
 }

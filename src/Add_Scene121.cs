@@ -57,10 +57,10 @@ public class Add_Scene121 : MonoBehaviour
             {
                 StartCoroutine(CreatStone());
             }
-            // playAudio clears b_next on its first step, so End starts only once.
+            // GoNext clears b_next on its first step, so End starts only once.
             if (b_next)
             {
-                StartCoroutine(playAudio());
+                StartCoroutine(GoNext());
             }
             if (Input.GetMouseButtonDown(0))
             {
@@ -213,7 +213,7 @@ public class Add_Scene121 : MonoBehaviour
         StartCoroutine(MelsatroGameManager.getInstance().LoadSceneAsync("Add_Scene122",0));
     }
 
-    IEnumerator playAudio()
+    IEnumerator GoNext()
     {
         b_next = false;
         yield return StartCoroutine(End());

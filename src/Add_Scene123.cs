@@ -391,15 +391,15 @@ public class Add_Scene123 : MonoBehaviour
         // destroyed, so only unmarked shells remain for the refill below.
         for (int i = 0; i < bombdestposs.Length; i++)
         {
-            Transform t_bulldestpos = bombdestposs[i].transform.GetChild(0);
-            if (t_bulldestpos.GetChild(0).gameObject.activeSelf)
+            Transform t_bomb = bombdestposs[i].transform.GetChild(0);
+            if (t_bomb.GetChild(0).gameObject.activeSelf)
             {
-                t_bulldestpos.transform.SetParent(transform);
-                t_bulldestpos.GetComponent<SpriteRenderer>().sortingOrder = 10;
-                t_bulldestpos.GetChild(0).GetComponent<SpriteRenderer>().sprite = null;
-                yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(t_bulldestpos.gameObject, bombdestpos, sp, true));
+                t_bomb.SetParent(transform);
+                t_bomb.GetComponent<SpriteRenderer>().sortingOrder = 10;
+                t_bomb.GetChild(0).GetComponent<SpriteRenderer>().sprite = null;
+                yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(t_bomb.gameObject, bombdestpos, sp, true));
                 MelsatroSoundManager.Instance.PlayOther(bombRidyaudio, 1f);
-                Destroy(t_bulldestpos.gameObject);
+                Destroy(t_bomb.gameObject);
             }
         }
         // Refill walks the nine slots from last to first, treating indices 0, 3 and 6 as the start
@@ -488,8 +488,8 @@ public class Add_Scene123 : MonoBehaviour
         // The expected count is cur_bout + 2, so rounds 1, 2, 3 expect 3, 4, 5 marked slots; this
         // matches the sum shown, since the left digit is Numsprites[cur_bout - 1] and the right is
         // Numsprites[1].
-        int num = cur_bout + 2;//获取答案
-        int num1 = 0;
+        int answerNum = cur_bout + 2;//获取答案
+        int markedNum = 0;
         for (int i = 0; i < bombdestposs.Length; i++)
         {
             // A slot counts only when it still holds a shell and that shell's first child (the
@@ -497,10 +497,10 @@ public class Add_Scene123 : MonoBehaviour
             // called on a childless slot.
             if (bombdestposs[i].transform.childCount != 0 && bombdestposs[i].transform.GetChild(0).GetChild(0).gameObject.activeSelf)
             {
-                num1++;
+                markedNum++;
             }
         }
-        if (num == num1)
+        if (answerNum == markedNum)
         {
             return true;
         }

@@ -521,7 +521,7 @@ public class Add_Scene126 : MonoBehaviour
             cur_tool2.transform.SetLocalPositionXY(0f);
 
             StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(cur_tool1, new Vector3(0f, 2f, 0f), 5.0f));
-            yield return (StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(cur_tool2, new Vector3(0f, 2f, 0f), 5.0f)));
+            yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(cur_tool2, new Vector3(0f, 2f, 0f), 5.0f));
 
             b_chioceTool = true;
 

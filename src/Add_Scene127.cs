@@ -93,7 +93,7 @@ public class Add_Scene127 : MonoBehaviour
             if (f_time >= timerMax && Boat.GetComponent<BoxCollider2D>().enabled)
             {
                 f_time = 0;
-                BoatArmature.animation.Play("tilt"); ;
+                BoatArmature.animation.Play("tilt");
             }
             yield return 0;
         }
@@ -123,7 +123,7 @@ public class Add_Scene127 : MonoBehaviour
     }
 
     /// <summary>
-    /// The collider is off while the click animation plays, then the bird flies on at speed 0.1.
+    /// The collider is off while the click animation plays, then the bird flies on 0.1 faster.
     /// </summary>
     IEnumerator PlayBerdClick(GameObject cur_berd)
     {

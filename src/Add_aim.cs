@@ -27,9 +27,9 @@ public class Add_aim : MonoBehaviour {
 
 		// Clamps so the whole sprite stays inside x in [-6.4, 6.4]; width 1 gives a centre range
 		// of [-5.9, 5.9].
-		if (transform.position.x - Width / 2 <= -(6.4f))
+		if (transform.position.x - Width / 2 <= -6.4f)
 		{
-			transform.SetPositionXY(-(6.4f) + Width / 2, transform.position.y);
+			transform.SetPositionXY(-6.4f + Width / 2, transform.position.y);
 		}
 		else if (transform.position.x + Width / 2 >= 6.4f)
 		{
@@ -37,9 +37,9 @@ public class Add_aim : MonoBehaviour {
 		}
 
 		// The vertical range is asymmetric: the bottom edge stops at -4.7, the top edge at 4.3.
-		if (transform.position.y - Height / 2 <= -(4.7f))
+		if (transform.position.y - Height / 2 <= -4.7f)
 		{
-			transform.SetPositionXY(transform.position.x, -(4.7f) + Height / 2);
+			transform.SetPositionXY(transform.position.x, -4.7f + Height / 2);
 		}
 		else if (transform.position.y + Height / 2 >= 4.3f)
 		{

@@ -95,20 +95,20 @@ public class Add_boatMove : MonoBehaviour
     /// </summary>
     void SetboatDirect()
     {
-        Vector2 tmp = manager.GetComponent<Add_Scene121>().cur_direct;
+        Vector2 curDirect = manager.GetComponent<Add_Scene121>().cur_direct;
 
         // Plays an animation only when the direction changes, so a clip is not restarted every
         // frame.
-        if (lastVector == tmp)
+        if (lastVector == curDirect)
             return;
 
-        if (tmp == Vector2.right)
+        if (curDirect == Vector2.right)
         {
             boatArmature.animation.Play("boat_r");
 
             lastVector = Vector2.right;
         }
-        else if (tmp == Vector2.left)
+        else if (curDirect == Vector2.left)
         {
             boatArmature.animation.Play("boat_l");
 
