@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Animation-event receiver. It expects a GameObject named "Manager" that carries the Sub_Scene130
-/// and Sub_Scene131_2 components.
+/// Animation-event receiver. It expects a GameObject named "Manager" that carries Sub_Scene130 (for
+/// FailPanelButton) or Sub_Scene131_2 (for SetRightButtonState).
 /// </summary>
 public class Sub_AnimaEvents : MonoBehaviour {
     GameObject manager;

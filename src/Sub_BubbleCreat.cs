@@ -24,7 +24,7 @@ public class Sub_BubbleCreat : MonoBehaviour {
             {
                 //重置时间..
                 f_time = timeMax;
-                GameObject temp = Instantiate(bubblePrefabS[Random.Range(0, bubblePrefabS.Length)]) as GameObject;
+                GameObject temp = Instantiate(bubblePrefabS[Random.Range(0, bubblePrefabS.Length)]);
                 temp.transform.position = CreatPosS[Random.Range(0, CreatPosS.Length)].position;
 
             }

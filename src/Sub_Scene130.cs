@@ -3,6 +3,10 @@ using UnityEngine.UI;
 using DragonBones;
 using System.Collections;
 using System.Collections.Generic;
+/// <summary>
+/// Drives the storm minigame: each octopus tips the boat until tapped three times, and the player
+/// must keep the tilt under DeleteBoatAngle until timeMax runs out.
+/// </summary>
 public class Sub_Scene130 : MonoBehaviour {
     public GameObject Boat;
     public GameObject rainStormpariticle;
@@ -141,9 +145,6 @@ public class Sub_Scene130 : MonoBehaviour {
                     b_OctopusLoop=false;
                     Handpoint.SetActive(false);
                     Destroy(Boat);
-                    // Drives the storm minigame: each octopus tips the boat until tapped three
-                    // times, and the player must keep the tilt under DeleteBoatAngle until timeMax
-                    // runs out.
                     FailPanel.GetComponent<Animator>().enabled=true;
                     MelsatroSoundManager.Instance.PlayVoice(aVoice36);
                     yield return new WaitForSeconds(aVoice36.length);

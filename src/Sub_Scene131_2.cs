@@ -579,7 +579,7 @@ public class Sub_Scene131_2 : MonoBehaviour {
     		_topx=-2f;
     		_bottomx=2.1f;
     	}
-    	// A single child returns early above, so the divisor here is at least 1.
+    	// A single child returns early above, so the divisor here is never 0.
     	float DurationX=(_bottomx-_topx)/(parentObj.transform.childCount-1);
     	for(int i=0;i<parentObj.transform.childCount;i++)
     	{

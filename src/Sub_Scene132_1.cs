@@ -131,11 +131,11 @@ public class Sub_Scene132_1 : MonoBehaviour
 							MelsatroSoundManager.Instance.PlayOther(aVoice58, 1f);
 						}                        
 						MelsatroSoundManager.Instance.PlayVoice(sVoice69, 1f);
-						int a = CurChilds.transform.GetChild(0).childCount;
+						int childCount = CurChilds.transform.GetChild(0).childCount;
 						// Random.Range with ints excludes the upper bound, so the picked child
 						// index runs from i_bout to childCount-1. If childCount is not above
 						// i_bout, GetChild gets an out-of-range index.
-						CurChilds.transform.GetChild(0).GetChild(UnityEngine.Random.Range(i_bout,a)).gameObject.GetComponent<Animator>().SetTrigger("playing");
+						CurChilds.transform.GetChild(0).GetChild(UnityEngine.Random.Range(i_bout,childCount)).gameObject.GetComponent<Animator>().SetTrigger("playing");
 					}
 					else if(cur_obj.name=="tagBack6")
 					{

@@ -224,7 +224,7 @@ public class Sub_Scene133_3 : MonoBehaviour
         b_time = false;
         b_showHintpoint = false;
         hintPoint.SetActive(false);
-        if (Cur_ChushouNum == 4)
+        if (Cur_ChushouNum == ChushouDeathNum)
         {
             // B is the next tentacle number. It starts at 5 because the demo already cut 1–4, and
             // rises per selected crab, so octopusChushouS2 needs indices up to 7.
@@ -268,7 +268,7 @@ public class Sub_Scene133_3 : MonoBehaviour
             yield return new WaitForSeconds(1.0f);
             StartCoroutine(MelsatroGameManager.getInstance().LoadSceneAsync("Sub_Scene133_2", 0.0f));
         }
-        else if (Cur_ChushouNum != 4)
+        else if (Cur_ChushouNum != ChushouDeathNum)
         {
             MelsatroSoundManager.Instance.PlayVoice(sVoice84);
             yield return 0;
@@ -544,7 +544,6 @@ public class Sub_Scene133_3 : MonoBehaviour
         // The answer is read from the last character of the sprite name, so button sprite names
         // must end in their single-digit value.
         int i=cur_go.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name.Length-1;
-        int ret=cur_go.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name[i].GetInt();
-        return ret;
+        return cur_go.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name[i].GetInt();
     }
 }

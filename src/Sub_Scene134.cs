@@ -29,7 +29,7 @@ public class Sub_Scene134 : MonoBehaviour
         StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(Mermaid, MermaidPos, speed, true));
         // Only the dog's walk is awaited, while the mermaid moves alongside it, so the scene goes
         // on once the dog arrives even if the mermaid has not.
-        yield return(StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(Dog, DogPos, speed, true)));
+        yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(Dog, DogPos, speed, true));
         // Bubble creation is turned off before the next scene starts loading.
         GetComponent<Sub_BubbleCreat>().b_creat = false;
         //加载下一个场景
