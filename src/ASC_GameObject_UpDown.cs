@@ -59,7 +59,7 @@ public class ASC_GameObject_UpDown : MonoBehaviour {
             destPose += vector; // 设置终点位置
         }
         //移动物体
-        gameObject.transform.localPosition = (Vector3)Vector2.MoveTowards(transform.localPosition, destPose, moveSpeed * Time.deltaTime);
+        gameObject.transform.localPosition = Vector2.MoveTowards(transform.localPosition, destPose, moveSpeed * Time.deltaTime);
 
     }
 

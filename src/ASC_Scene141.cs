@@ -217,8 +217,8 @@ public class ASC_Scene141 : MonoBehaviour
                     }
                     else if (Cur_obj.transform.parent.name == "slingshot_x")
                     {
-                        // A stone is fired only if one is loaded. Input stays off after firing,
-                        // and this file never turns it back on.
+                        // A stone is fired only if one is loaded. Input stays off after firing
+                        // until ASC_BulletMove's miss or the hint after a hit turns it back on.
                         if (CreatStonePos.transform.childCount == 1)
                         {
                             MelsatroGameManager.getInstance().ephemeralData.b_input = false;
@@ -287,12 +287,12 @@ public class ASC_Scene141 : MonoBehaviour
                         }
                         // Aim is limited to ±50 degrees. Within 30 degrees of left, or 140 degrees
                         // or more from left, the aim snaps to the limit.
-                        var dot = Vector3.Angle(dirc, Vector3.left);
-                        if (dot <= 30)
+                        var angle = Vector3.Angle(dirc, Vector3.left);
+                        if (angle <= 30)
                         {
                             slingshot_xParent.transform.SetlocalEulerAnglesZ(50);
                         }
-                        else if (dot >= 140)
+                        else if (angle >= 140)
                         {
                             slingshot_xParent.transform.SetlocalEulerAnglesZ(-50);
                         }

@@ -190,12 +190,8 @@ public class ASC_Scene143_1 : MonoBehaviour
         yield return new WaitForSeconds(MelsatroSoundManager.Instance.GetAudioLenth("asVoice50"));
         DifficultyChoicePanel.GetComponent<ASC_DifficultyChoice>().addButton_CloseListener();
         // Polls each frame until the difficulty panel reports that play has begun.
-        while (true)
+        while (!DifficultyChoicePanel.GetComponent<ASC_DifficultyChoice>().b_Playing)
         {
-            if (DifficultyChoicePanel.GetComponent<ASC_DifficultyChoice>().b_Playing)
-            {
-                break;
-            }
             yield return 0;
         }
         StartCoroutine(Init());
@@ -351,12 +347,8 @@ public class ASC_Scene143_1 : MonoBehaviour
             // After the third key no new round is dealt; End takes over when that key is placed.
             if (keyNum < 3)
             {
-                while (true)
+                while (!b_key)
                 {
-                    if (b_key)
-                    {
-                        break;
-                    }
                     yield return 0;
                 }
                 box_big1.GetComponent<Animator>().SetTrigger("default");

@@ -3,7 +3,7 @@ using System.Collections;
 using DragonBones;
 
 /// <summary>
-/// Division scene: four formulas are lit in order by dropping the stone whose number equals the
+/// Formula scene: four formulas are lit in order by dropping the stone whose number equals the
 /// current formula's value. A wrong stone restarts all four with new numbers, and four right
 /// answers open the door and load the next scene.
 /// </summary>
@@ -32,7 +32,7 @@ public class ASC_Scene143_2 : MonoBehaviour {
 	private float speed = 2f;
 	private Vector3 dogFirstpos   = new Vector3( -5.24f, -4f, 0),
     								dogSecondpos  = new Vector3( 0, -2.3f, 0);
-	int keyNum;
+	int formulaNum;
 	public int[] RandomNum = new int[4];
 	Vector3 lastMouseposition = Vector3.zero;
 	bool b_BookBag = true;
@@ -145,8 +145,8 @@ public class ASC_Scene143_2 : MonoBehaviour {
 		Dog_b_Armature.animation.Play ("stand1");
 		dog_b.SetActive (false);
 
-		// keyNum is 0 here, so this Animator is the blinking cue on the first formula.
-		formulapos[keyNum].transform.GetChild(0).GetComponent<Animator>().enabled = true;
+		// formulaNum is 0 here, so this Animator is the blinking cue on the first formula.
+		formulapos[formulaNum].transform.GetChild(0).GetComponent<Animator>().enabled = true;
 		MelsatroSoundManager.Instance.PlayVoice (asVoice48);
 		yield return 0;
 		yield return new WaitForSeconds (MelsatroSoundManager.Instance.GetAudioLenth ("asVoice48"));
@@ -160,23 +160,23 @@ public class ASC_Scene143_2 : MonoBehaviour {
 		MelsatroGameManager.getInstance ().ephemeralData.b_input = false;
 		// The stone's value is read back from its digit sprite names, so those names must end in
 		// the digit they show.
-		if (formulapos [keyNum].GetComponent<ASC_formula143_2> ().Geti_vaule () == GetCurStoneNum(cur_go)) {
+		if (formulapos [formulaNum].GetComponent<ASC_formula143_2> ().Geti_vaule () == GetCurStoneNum(cur_go)) {
 				cur_go.GetComponent<SpriteRenderer>().sprite = stone_shineSprite;
 				MelsatroSoundManager.Instance.PlaySound (rightaudio);
 				yield return new WaitForSeconds (1);
-				formulapos [keyNum].transform.GetChild(0).GetComponent<Animator>().enabled = false;
-				formulapos [keyNum].transform.GetChild(0).gameObject.SetActive (false);
-				formulapos [keyNum].transform.GetChild(1).gameObject.SetActive (false);
-				formulapos [keyNum].GetComponent<SpriteRenderer> ().enabled = true;
+				formulapos [formulaNum].transform.GetChild(0).GetComponent<Animator>().enabled = false;
+				formulapos [formulaNum].transform.GetChild(0).gameObject.SetActive (false);
+				formulapos [formulaNum].transform.GetChild(1).gameObject.SetActive (false);
+				formulapos [formulaNum].GetComponent<SpriteRenderer> ().enabled = true;
 				cur_go.GetComponent<SpriteRenderer>().sprite = stoneSprite;
 				// One formula is solved, and the next index, 4, means all four are done.
-				keyNum++;
+				formulaNum++;
 		} else {
 			MelsatroSoundManager.Instance.PlaySound (stoneDownaudio);
 
 			// A wrong answer drops a falling stone. It is not named "stone", so the Update drag
 			// code never picks it up.
-			GameObject cur_stone = Instantiate (stonePrefab) as GameObject;
+			GameObject cur_stone = Instantiate (stonePrefab);
 			cur_stone.GetComponent<ASC_StoneMove> ().enabled = true;
 
 			cur_stone.transform.SetPositionXY (-1.45f, 5f);
@@ -197,17 +197,17 @@ public class ASC_Scene143_2 : MonoBehaviour {
 				yield return new WaitForSeconds (MelsatroSoundManager.Instance.GetAudioLenth ("aVoice58"));
 			}
 
-			formulapos [keyNum].transform.GetChild(0).GetComponent<Animator>().enabled = false;
+			formulapos [formulaNum].transform.GetChild(0).GetComponent<Animator>().enabled = false;
 			// Any mistake resets progress to the first formula and deals a new set.
-			keyNum = 0;
+			formulaNum = 0;
 			RandomFormula ();
 		}
 
-		if (keyNum < 4) {
-			formulapos [keyNum].transform.GetChild(0).GetComponent<Animator>().enabled = true;
+		if (formulaNum < 4) {
+			formulapos [formulaNum].transform.GetChild(0).GetComponent<Animator>().enabled = true;
 			yield return 0;
 			MelsatroGameManager.getInstance ().ephemeralData.b_input = true;
-		} else if(keyNum == 4) {
+		} else if(formulaNum == 4) {
 			clock.GetComponent<Animator> ().enabled = true;
 			MelsatroSoundManager.Instance.PlaySound (ToontownAudio);
 			yield return 0;
@@ -271,7 +271,7 @@ public class ASC_Scene143_2 : MonoBehaviour {
 			formulapos [i].GetComponent<SpriteRenderer> ().enabled = false;
 			formulapos [i].GetComponent<ASC_formula143_2> ().RandomDivisor(RandomNum [i]);
 			if (stoneCardPos[i].transform.childCount == 0) {
-				GameObject cur_stone = Instantiate (stonePrefab) as GameObject;
+				GameObject cur_stone = Instantiate (stonePrefab);
 				cur_stone.name = "stone";
 				cur_stone.transform.SetParent (stoneCardPos [i].transform);
 				cur_stone.transform.SetLocalPositionXY (0);

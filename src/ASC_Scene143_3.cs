@@ -185,7 +185,7 @@ public class ASC_Scene143_3 : MonoBehaviour {
 		} else {
 			MelsatroSoundManager.Instance.PlaySound (stoneDownaudio);
 
-			GameObject cur_stone = Instantiate (stonePrefab) as GameObject;
+			GameObject cur_stone = Instantiate (stonePrefab);
 			cur_stone.GetComponent<ASC_StoneMove> ().enabled = true;
 			cur_stone.transform.SetPositionXY(-1.7f, 5f);
 
