@@ -240,18 +240,18 @@ public class ASC_Scene143_3 : MonoBehaviour {
 		}
 	} 
 
-	IEnumerator ColorAlphaTo (GameObject cur_go,float cur_a = 1f,float formto = 0,bool _b = false)
+	IEnumerator ColorAlphaTo (GameObject cur_go,float cur_a = 1f,float formto = 0,bool _active = false)
 	{
 		SpriteRenderer _spr = cur_go.GetComponent<SpriteRenderer>();
 		float cur_f = 0.01f;
-		// This ends when the alpha reaches the target. The object is then set active only if _b is
-		// true, so fade-outs deactivate it.
+		// This ends when the alpha reaches the target. The object is then set active only if
+		// _active is true, so fade-outs deactivate it.
 		while (_spr.color.a != formto) {
 
 			cur_f += Time.deltaTime;
 			_spr.SetColorAlpha (Mathf.Lerp (cur_a, formto, cur_f));
 			yield return 0;
 		}
-		cur_go.SetActive (_b);
+		cur_go.SetActive (_active);
 	}
 }

@@ -215,10 +215,7 @@ public class ASC_Scene143_4 : MonoBehaviour {
 
         // Lets any wheel still turning settle, so the final digits are in place before they are
         // copied.
-        while (true) {
-            if (b_NumC && b_NumL && b_NumR) {
-                break;
-            }
+        while (!(b_NumC && b_NumL && b_NumR)) {
             yield return 0;
         }
 

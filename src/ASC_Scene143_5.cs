@@ -357,7 +357,7 @@ public class ASC_Scene143_5 : MonoBehaviour
         yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(Pirate.transform.GetChild(0).gameObject, new Vector3(0.0f, -0.1f, 0.0f), speed, true));
         Pirate_Armature.animation.Play("1stand");
     }
-    IEnumerator tmp()
+    IEnumerator CaptainWalkBack()
     {
         // This exact equality can end because MoveTowards lands on the target once the remaining
         // distance is within one step.
@@ -374,7 +374,7 @@ public class ASC_Scene143_5 : MonoBehaviour
     {
         Captain_Armature.animation.Play("walk_r");
         yield return StartCoroutine(MelsatroGameManager.getInstance().MoveToPositionOnLine(Captain.transform.GetChild(0).gameObject, new Vector3(-2.4f, -0.17f, 0.0f), speed, true));
-        StartCoroutine(tmp());
+        StartCoroutine(CaptainWalkBack());
     }
 
     /// <summary>
@@ -382,8 +382,8 @@ public class ASC_Scene143_5 : MonoBehaviour
     /// </summary>
     void RandomDoorNum()
     {
-        // Troubles picks door numbers from the 6 to 12 range and other levels from 1 to 6. Every
-        // digit shown must have a sprite in Sprites.
+        // Troubles picks door numbers from 6 to 11 and other levels from 1 to 5 (GetRandoms leaves
+        // out its max). Every digit shown must have a sprite in Sprites.
         if(ASC_DifficultyChoice.cur_difficulty == Difficulty.Troubles)
             i_DoorNums = MelsatroGameManager.getInstance().GetRandoms(i_DoorNums.Length, 6, 12);
         else
@@ -391,8 +391,8 @@ public class ASC_Scene143_5 : MonoBehaviour
         for (int i = 0; i < i_DoorNums.Length; i++)
         {
             // A number above 9 is split into two digit sprites. Child 0 shows the ones digit on
-            // the right and child 1 shows the tens digit on the left. For 12, the string is "12",
-            // so child 0 shows sprite 2 at x 0.32 and child 1 shows sprite 1 at x -0.38.
+            // the right and child 1 shows the tens digit on the left. For 10, the string is "10",
+            // so child 0 shows sprite 0 at x 0.32 and child 1 shows sprite 1 at x -0.38.
             if (i_DoorNums[i] > 9)
             {
                 string str = i_DoorNums[i].ToString();

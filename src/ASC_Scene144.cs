@@ -96,9 +96,9 @@ public class ASC_Scene144:MonoBehaviour
 					// The last character of the object's name is read as the soldier's digit,
 					// which is also its index in SoldierNum. Soldier objects therefore need names
 					// ending in their number.
-					int num = Cur_obj.name [Cur_obj.name.Length - 1].GetInt ();
-					if (num == i_Answer) {
-						StartCoroutine (SoldierAttack (num));
+					int digit = Cur_obj.name [Cur_obj.name.Length - 1].GetInt ();
+					if (digit == i_Answer) {
+						StartCoroutine (SoldierAttack (digit));
 					} else {
 						StartCoroutine (EnemyAttack (Cur_obj.name [Cur_obj.name.Length - 1].GetInt ()));
 					}
@@ -179,7 +179,7 @@ public class ASC_Scene144:MonoBehaviour
         StartCoroutine (MelsatroGameManager.getInstance ().MoveToPositionOnLine (SoldierNum [3], new Vector3 (5.5f, -1.3f, 0.0f), 2.0f, true));
 		StartCoroutine (MelsatroGameManager.getInstance ().MoveToPositionOnLine (SoldierNum [7], new Vector3 (2.3f, -1.23f, 0.0f), 4.0f, true));
 		// Soldiers 3 and 7 move at the same time. Only soldier 4's move is awaited, and soldier
-		// 7's 4-second move may still be running when the stand animations start.
+		// 7's move may still be running when the stand animations start.
 		yield return StartCoroutine (MelsatroGameManager.getInstance ().MoveToPositionOnLine (SoldierNum [4], new Vector3 (6.5f, -2.2f, 0.0f), 2.0f, true));
 		SoldierNum [3].transform.GetChild (0).GetComponent<DragonBones.UnityArmatureComponent> ().animation.Play ("3stand");
 		SoldierNum [4].transform.GetChild (0).GetComponent<DragonBones.UnityArmatureComponent> ().animation.Play ("4stand");

@@ -49,14 +49,14 @@ public class ASC_Scene145 : MonoBehaviour
 		StartCoroutine(Init()); 
 	}
 
-	bool b;
-	float f;
+	bool b_time;
+	float f_time;
 	public GameObject starparticle;
 	void Update()
 	{
-		if (b)
+		if (b_time)
 		{
-			f += Time.deltaTime;
+			f_time += Time.deltaTime;
 		}
 
 
@@ -174,7 +174,7 @@ public class ASC_Scene145 : MonoBehaviour
 		bg.GetComponent<Animator>().SetTrigger("Cur_Isle");
 
 		yield return 0;
-		b = true;
+		b_time = true;
 		yield return new WaitForSeconds(1.0f);
 		box.SetActive(true);
 
@@ -246,7 +246,7 @@ public class ASC_Scene145 : MonoBehaviour
 		StartCoroutine(MelsatroGameManager.getInstance().LoadSceneAsync("MelsatroSelect"));
 
 	}
-	IEnumerator ColorAlphaTo(GameObject cur_go, float cur_a = 1.0f, float formto = 0.0f, bool _b = false)
+	IEnumerator ColorAlphaTo(GameObject cur_go, float cur_a = 1.0f, float formto = 0.0f, bool _active = false)
 	{
 		SpriteRenderer _spr = cur_go.GetComponent<SpriteRenderer>();
 		float cur_f = 0.01f;
@@ -259,9 +259,9 @@ public class ASC_Scene145 : MonoBehaviour
 			yield return 0;
 		}
 
-		// Deactivates the object after the fade unless _b is true, so faded objects end up
+		// Deactivates the object after the fade unless _active is true, so faded objects end up
 		// inactive by default.
-		cur_go.SetActive(_b);
+		cur_go.SetActive(_active);
 	}
 
 
