@@ -24,17 +24,17 @@ namespace UnityEngine
         public bool loop;
         public float pitch = 1f;
         bool playing;
-        double started;
+        double playedAt;
 
         public bool isPlaying
         {
-            get { return playing && clip != null && (loop || Engine.now - started < clip.length); }
+            get { return playing && clip != null && (loop || Engine.now - playedAt < clip.length); }
         }
         public void Play()
         {
             if (clip == null) return;
             playing = true;
-            started = Engine.now;
+            playedAt = Engine.now;
             Engine.Show("sound " + clip.name);
         }
         public void Stop() { playing = false; }

@@ -3,8 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Mixed chapter, part 2: the lock (143_4), the five doors (143_5), the number soldiers
-/// (144) and the closing scene (145), with the problem rules of 143_4 and 143_5.</summary>
+/// <summary>The mixed chapter from the lock to the end: the lock (143_4), the five doors (143_5),
+/// the number soldiers (144) and the closing scene (145), with the problem rules of 143_4 and
+/// 143_5.</summary>
 public class MixedBattleTests : SceneTest
 {
     readonly Sprite[] digits = Enumerable.Range(0, 10).Select(d => Spr("num_" + d)).ToArray();

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Mixed chapter, part 1: ASC_Scene140 to ASC_Scene143_3, the difficulty panel and the
+/// <summary>The mixed chapter's start: ASC_Scene140 to ASC_Scene143_3, the difficulty panel and the
 /// formulas. Each scene's objects are named and laid out as its script reads them.</summary>
 public class MixedDoorsTests : SceneTest
 {
